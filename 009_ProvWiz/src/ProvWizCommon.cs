@@ -1,0 +1,23 @@
+namespace ProvWiz
+{
+    /// <summary>
+    /// OK comes first, so default(ERR_CODE) is OK.
+    /// </summary>
+    public enum ERR_CODE
+    {
+        OK,
+        ERR_GENERAL_ERROR,
+        ERR_INVALID_PARAMS,
+        ERR_INVALID_POINTER,
+        ERR_OUT_OF_RESOURCES,
+        ERR_MISMATCH
+    }
+
+    public delegate void LogEntryWrittenCallback(string s);
+
+    public enum ComparisonWording
+    {
+        B_is_suffix_of_A,
+        A_is_equal_to_B
+    }
+}
