@@ -53,7 +53,7 @@ namespace AMTInfoNameSpace
             get { return this.GetType().Assembly.GetName().Version.ToString(); }
         }
 
-        public RunningSite Site { get { return RunningSite.Windows; } }
+        public RunningSite Site { get { return RunningSite.vPro; } }
 
         public AmtInfo()
         {
@@ -111,7 +111,7 @@ namespace AMTInfoNameSpace
                 {
                     DiagToolXmlHelper.AddData(mainXml, "AmtEnabled in SMBios Table", "False");
                     DiagToolXmlHelper.AddData(mainXml, "NOTE:", "False results from Bios table are possible, continuing scan any way.");
-                    result.Status = ScanStatus.Success;
+                    result.Status = ScanStatus.OK;
                     AmtDriverNotResponding = false;
                 }
             }
@@ -248,7 +248,7 @@ namespace AMTInfoNameSpace
                 {
                 }
 
-                result.Status = ScanStatus.Success;
+                result.Status = ScanStatus.OK;
 
                 // Only reached on success. When an exception occurs, DeInit is skipped.
                 HeciDllImport.DeInit();
@@ -258,13 +258,13 @@ namespace AMTInfoNameSpace
                 // The partial results are discarded, so the caller receives only the failure
                 // status.
                 this.result.Clear();
-                this.result.Status = ScanStatus.Failure;
+                this.result.Status = ScanStatus.ScanError;
                 this.result.ErrorMessage = "HeciCommands.dll missing or failed to load.";
             }
             catch (Exception)
             {
                 this.result.Clear();
-                this.result.Status = ScanStatus.Failure;
+                this.result.Status = ScanStatus.ScanError;
             }
 
             this.mt.ReleaseMutex();

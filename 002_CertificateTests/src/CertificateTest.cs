@@ -48,7 +48,7 @@ namespace CertificateTests
         public DiagToolDetailedTestResults ResultsOfLastRun { get; private set; }
         public RunningSite Site
         {
-            get { return RunningSite.ConfigurationServer; }
+            get { return RunningSite.ManagementConsole; }
         }
         public string LastArgCheckMessage
         {
@@ -78,6 +78,7 @@ namespace CertificateTests
         {
             LoadCert f = new LoadCert();
             f.FormClosed += new FormClosedEventHandler(lc_FormClosed);
+            f.HelpRequest += new EventHandler(f_HelpRequest);
             return f;
         }
         /// <summary>
@@ -167,7 +168,7 @@ Further Notes:
             // type ends the run without setting ResultsOfLastRun.
             CertColl = Args["Server Certificate"] as X509Certificate2Collection;
             if (CertColl == null)
-                return DiagToolTestResult.ConfigurationError;
+                return DiagToolTestResult.Failed;
             DiagToolAccumulatedResult result = DiagToolTestResult.Passed;
             MissingRoot = false;
             CertCount = CertColl.Count;
@@ -301,7 +302,7 @@ Further Notes:
                             ResultsDetail.AppendLine("   Warning: Self signed certificate was not found in certificate store.");
                         else
                             ResultsDetail.AppendLine("   Warning: None of the certificates in chain were found in certificate store.");
-                        result += DiagToolTestResult.Warned;
+                        result += DiagToolTestResult.PassedWithWarning;
                     }
                 }
                 else
@@ -346,19 +347,19 @@ Further Notes:
                     ResultsDetail.Append("   Warning: CDP extension not found among certificate extensions.\r\n");
                     // This assigns rather than adds, so it replaces whatever this method had
                     // accumulated for earlier certificates.
-                    result = DiagToolTestResult.Warned;
+                    result = DiagToolTestResult.PassedWithWarning;
                 }
                 else
                     if (!this.GetAccessibility(ldap))
-                        result += DiagToolTestResult.Warned;
+                        result += DiagToolTestResult.PassedWithWarning;
                 if (ocsp == null)
                 {
                     ResultsDetail.Append("   Warning: AIA extension not found among certificate extensions.\r\n");
-                    result += DiagToolTestResult.Warned;
+                    result += DiagToolTestResult.PassedWithWarning;
                 }
                 else
                     if (!this.GetAccessibility(ocsp))
-                        result += DiagToolTestResult.Warned;
+                        result += DiagToolTestResult.PassedWithWarning;
 
             }
             return result;
@@ -369,7 +370,7 @@ Further Notes:
             // An empty collection is rejected here, because RunTest indexes the last element
             // without checking Count.
             if (CertColl == null || CertColl.Count == 0)
-                return DiagToolTestInputState.ConfigurationError;
+                return DiagToolTestInputState.DataMissing;
           
             Args.XmlRepresentation = DiagToolXmlHelper.CreateCategoryElement("Server Cert");
             XmlElement root_elem = Args.XmlRepresentation;
@@ -381,7 +382,7 @@ Further Notes:
                 DiagToolXmlHelper.AddData(root_elem, "Cert " + i, c.GetRawCertDataString());
                 i++;
             }
-            return DiagToolTestInputState.Success;
+            return DiagToolTestInputState.OK;
         }
         public DiagToolArgsCollection Args { get; private set; }
         public void UpdateArgsFromScanResults(DiagToolScanResultsCollection results)
@@ -504,7 +505,7 @@ If there is more than one or zero such certificates in store, the tests returns 
 
         public RunningSite Site
         {
-            get { return RunningSite.Management; }
+            get { return RunningSite.ManagementConsole; }
         }
 
         public DiagToolDetailedTestResults ResultsOfLastRun
@@ -518,7 +519,7 @@ If there is more than one or zero such certificates in store, the tests returns 
         }
         public DiagToolTestResult RunTest()
         {
-            DiagToolTestResult result = DiagToolTestResult.Warned;
+            DiagToolTestResult result = DiagToolTestResult.PassedWithWarning;
             ResultsDetail = new StringBuilder();
             // This uses the personal store of the current user, which is the default location for
             // this constructor.
@@ -543,11 +544,11 @@ If there is more than one or zero such certificates in store, the tests returns 
                 {
                     ResultsDetail.Append("Certificate store does not contain any certificate that is valid for provisioning Intel(R) AMT\r\n");
                     ResultsDetail.Append("This may or may not be a problem depending on type of configuration server");
-                    result = DiagToolTestResult.Warned;
+                    result = DiagToolTestResult.PassedWithWarning;
                 }
                 else
                 {
-                    result = DiagToolTestResult.Warned;
+                    result = DiagToolTestResult.PassedWithWarning;
                     ResultsDetail.Append("Certificate contains more than one certificate that is valid for provisioning Intel(R) AMT\r\n");
                     ResultsDetail.Append("This may or may not be a problem depending on type of configuration server\r\n");
                 }
@@ -591,7 +592,7 @@ If there is more than one or zero such certificates in store, the tests returns 
         }
         public DiagToolTestInputState CheckArgs()
         {
-            return DiagToolTestInputState.Success;
+            return DiagToolTestInputState.OK;
         }
 
         public DiagToolArgsCollection Args { get; private set; }

@@ -113,8 +113,9 @@ namespace DiagToolGui
 
         private void MainScreen_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            // Closing the main window ends Application.Run; calling Application.Exit from here
+            // raises this event again under Mono, without end.
             DTool.CloseLog();
-            Application.Exit();
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ELREVAN_SW_GUI;
+using AMT_SW_GUI;
 
 namespace DiagToolGui {
     /// <summary>
@@ -121,7 +121,7 @@ namespace DiagToolGui {
         }
 
         private void InitializeComponent() {
-            this.OpTabPnl = new ELREVAN_SW_GUI.InnerPane();
+            this.OpTabPnl = new AMT_SW_GUI.InnerPane();
             this.OpStateIcon = new System.Windows.Forms.PictureBox();
             this.OpLabel = new System.Windows.Forms.Label();
             this.OpIcon = new System.Windows.Forms.PictureBox();
@@ -197,7 +197,7 @@ namespace DiagToolGui {
         }
 
         private System.ComponentModel.IContainer components;
-        private ELREVAN_SW_GUI.InnerPane OpTabPnl;
+        private AMT_SW_GUI.InnerPane OpTabPnl;
         private System.Windows.Forms.PictureBox OpStateIcon;
         private System.Windows.Forms.Label OpLabel;
         private System.Windows.Forms.PictureBox OpIcon;

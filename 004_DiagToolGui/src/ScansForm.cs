@@ -178,7 +178,7 @@ namespace DiagToolGui {
                 SingleScanPanel current = new SingleScanPanel(sc);
                 // Scans for a different site get a panel, but it is never added or listed, so they
                 // never run.
-                if (sc.Site == RunningSite.Both || sc.Site == DTool.Site) {
+                if (sc.Site == RunningSite.Any || sc.Site == DTool.Site) {
                     current.ScanCheckBox.Checked = true;
                     current.Enabled = true;
                     // Site-matching scans are forced on. Only the network checkbox is later
@@ -394,13 +394,13 @@ namespace DiagToolGui {
                     // Also joinin async network threads can hang forever.
                     // However, if the entire thing gets aborted, we're probably better off not generating a broken report.
                     ThreadStart ThreadInv = delegate {
-                        // Any exception from the plug-in becomes an Error result, so ScanRes is
+                        // Any exception from the plug-in becomes a ScanError result, so ScanRes is
                         // never null after a normal finish.
                         try {
                             ScanRes = ssp.Scan.RunScan(DTool.LogPath);
                         } catch {
                             ScanRes = new DiagToolScanResults();
-                            ScanRes.Status = ScanStatus.Error;
+                            ScanRes.Status = ScanStatus.ScanError;
                             ScanRes.ScanName = ssp.Scan.Name;
                             ScanRes.ErrorMessage = "Internal Error";
                         }
@@ -423,7 +423,7 @@ namespace DiagToolGui {
                     if (TimedOut) {
                         ScanRes = new DiagToolScanResults();
                         ScanRes.ScanName = ssp.Scan.Name;
-                        ScanRes.Status = ScanStatus.Error;
+                        ScanRes.Status = ScanStatus.ScanError;
                         ScanRes.ErrorMessage = "Scan timed out";
                     }
 
@@ -461,7 +461,7 @@ namespace DiagToolGui {
         #endregion
 
         private void InitializeComponent() {
-            this.ScanPanels = new ELREVAN_SW_GUI.InnerPane();
+            this.ScanPanels = new AMT_SW_GUI.InnerPane();
             this.FirstDottedLine = new System.Windows.Forms.PictureBox();
             this.SecondDottedLine = new System.Windows.Forms.PictureBox();
             this.ScansLabel = new System.Windows.Forms.Label();
@@ -543,7 +543,7 @@ namespace DiagToolGui {
         }
 
         private System.ComponentModel.IContainer components;
-        private ELREVAN_SW_GUI.InnerPane ScanPanels;
+        private AMT_SW_GUI.InnerPane ScanPanels;
         private System.Windows.Forms.Label ScansLabel;
         private PictureBox FirstDottedLine;
         private PictureBox SecondDottedLine;

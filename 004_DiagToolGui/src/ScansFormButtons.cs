@@ -1,15 +1,15 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
-using ELREVAN_SW_GUI;
+using AMT_SW_GUI;
 using System.ComponentModel;
 namespace DiagToolGui {
     public class ScansFormButtons : ButtonSetControl {
         private IContainer components;
-        public ELREVAN_InnerButton BackBtn;
-        public ELREVAN_InnerButton RunBtn;
-        public ELREVAN_InnerButton CloseBtn;
-        public ELREVAN_InnerButton ProceedBtn;
+        public AMT_InnerButton BackBtn;
+        public AMT_InnerButton RunBtn;
+        public AMT_InnerButton CloseBtn;
+        public AMT_InnerButton ProceedBtn;
 
         //----------------------constructor
         public ScansFormButtons() {
@@ -32,10 +32,10 @@ namespace DiagToolGui {
         private void InitializeComponent() {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ScansFormButtons));
-            this.BackBtn = new ELREVAN_SW_GUI.ELREVAN_InnerButton(this.components);
-            this.RunBtn = new ELREVAN_SW_GUI.ELREVAN_InnerButton(this.components);
-            this.CloseBtn = new ELREVAN_SW_GUI.ELREVAN_InnerButton(this.components);
-            this.ProceedBtn = new ELREVAN_SW_GUI.ELREVAN_InnerButton(this.components);
+            this.BackBtn = new AMT_SW_GUI.AMT_InnerButton(this.components);
+            this.RunBtn = new AMT_SW_GUI.AMT_InnerButton(this.components);
+            this.CloseBtn = new AMT_SW_GUI.AMT_InnerButton(this.components);
+            this.ProceedBtn = new AMT_SW_GUI.AMT_InnerButton(this.components);
             this.SuspendLayout();
             // 
             // BackBtn

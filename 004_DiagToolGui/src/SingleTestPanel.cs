@@ -7,6 +7,8 @@ using DiagToolPlugIn;
 
 namespace DiagToolGui
 {
+    public enum SingleTestPanelState { Hidden, UserDataMissing, ScanDataMissing, ReadyToRun, Passed, PassedWithWarnings, Failed }
+
     public partial class SingleTestPanel : UserControl 
     {
         public IDiagToolTestGuiPlugIn test;
@@ -45,11 +47,11 @@ namespace DiagToolGui
             DiagToolTestInputState state = test.CheckArgs();
             switch (state)
             {
-            case DiagToolTestInputState.Ready:
+            case DiagToolTestInputState.OK:
                 State = SingleTestPanelState.ReadyToRun;
                 break;
             default:
-                // Any result other than Ready means data is missing; whether the user can supply
+                // Any result other than OK means data is missing; whether the user can supply
                 // it decides which missing state is shown.
                 if (!test.UserInputSupported())
                 {

@@ -11,7 +11,7 @@ using System;
 namespace DiagToolGui {
 	public class TestsForm: FormWithButtons {
         private IContainer components;
-        private ELREVAN_SW_GUI.InnerPane TestPanels;
+        private AMT_SW_GUI.InnerPane TestPanels;
         private PictureBox FirstDottedLine;
         private PictureBox SecondDottedLine;
         private Label TitleLabel;
@@ -41,7 +41,7 @@ namespace DiagToolGui {
             base.Dispose(disposing);
         }
         private void InitializeComponent() {
-            this.TestPanels = new ELREVAN_SW_GUI.InnerPane();
+            this.TestPanels = new AMT_SW_GUI.InnerPane();
             this.SecondDottedLine = new System.Windows.Forms.PictureBox();
             this.FirstDottedLine = new System.Windows.Forms.PictureBox();
             this.TitleLabel = new System.Windows.Forms.Label();
@@ -119,7 +119,7 @@ namespace DiagToolGui {
 
         public TestsForm(DiagnosticsTool DTool) {
             this.InitializeComponent();
-            ELREVAN_SW_GUI.InnerPane Panel = this.TestPanels;
+            AMT_SW_GUI.InnerPane Panel = this.TestPanels;
             this.TPanel = Panel;
 			this.Btns = new TestsFormButtons();
 			this._btns = (TestsFormButtons)this.Btns;
@@ -234,19 +234,19 @@ namespace DiagToolGui {
 			this.EndInvoke(iar);
             foreach (SingleTestPanel stp in TestsToRun) {
 				IDiagToolTestGuiPlugIn t = stp.test;
-				if (t.CheckArgs() == DiagToolTestInputState.Ok) {
+				if (t.CheckArgs() == DiagToolTestInputState.OK) {
 					// Stays Failed if RunTest returns a result other than the three handled below.
 					GuiOps guires = GuiOps.Failed;
 					iar = this.BeginInvoke(guiops, GuiOps.StartOne, stp);
 					this.EndInvoke(iar);
-					DiagToolTestResult TestRes = DiagToolTestResult.FinishedError;
+					DiagToolTestResult TestRes = DiagToolTestResult.Failed;
                     this.TestRunningThread = new Thread(delegate() {
 						try {
                             // TestRes is captured by the lambda, so the value the test thread
                             // writes is the one read after Join.
                             TestRes = stp.test.RunTest();
 						} catch {
-							TestRes = DiagToolTestResult.FinishedError;
+							TestRes = DiagToolTestResult.Failed;
 						}
 					});
                     this.TestRunningThread.IsBackground = true;
@@ -262,14 +262,14 @@ namespace DiagToolGui {
 					if (timedout) {
 						guires = GuiOps.TimedOut;
                         this.DTool.LogEvent("Test \"" + t.Name + "\" timed out");
-                        this.DTool.LogTestResult(t, DiagToolTestInputState.Ok, true);
+                        this.DTool.LogTestResult(t, DiagToolTestInputState.OK, true);
 					} else {
-						this.DTool.LogTestResult(t, DiagToolTestInputState.Ok);
-						if (TestRes == DiagToolTestResult.FinishedError) {
+						this.DTool.LogTestResult(t, DiagToolTestInputState.OK);
+						if (TestRes == DiagToolTestResult.Failed) {
 							guires = GuiOps.Failed;
-						} else if (TestRes == DiagToolTestResult.FinishedGood) {
+						} else if (TestRes == DiagToolTestResult.Passed) {
 							guires = GuiOps.Passed;
-						} else if (TestRes == DiagToolTestResult.FinishedWarning) {
+						} else if (TestRes == DiagToolTestResult.PassedWithWarning) {
 							guires = GuiOps.PassedWithWarning;
 						}
 					}
@@ -278,7 +278,7 @@ namespace DiagToolGui {
 				} else {
 					// Tests whose arguments fail CheckArgs are logged as needing re-entry and
 					// never run, and their panel is not updated.
-					this.DTool.LogTestResult(t, DiagToolTestInputState.NeedToReEnter);
+					this.DTool.LogTestResult(t, DiagToolTestInputState.DataMissing);
 				}
 			}
 			iar = this.BeginInvoke(guiops, GuiOps.AllComplete, null);
@@ -307,7 +307,7 @@ namespace DiagToolGui {
             foreach (IDiagToolTestGuiPlugIn t in this.DTool.GuiTestPlugIns) {
                 // A test is shown if it targets all sites, if the tool runs as all sites, or if
                 // the two sites match.
-                if ((t.Site == RunningSite.All) || (this.DTool.Site == RunningSite.All) || (t.Site == this.DTool.Site)) {
+                if ((t.Site == RunningSite.Any) || (this.DTool.Site == RunningSite.Any) || (t.Site == this.DTool.Site)) {
                     SingleTestPanel stp = new SingleTestPanel(t, this.DTool);
                     stp.RefreshState();
                     // RefreshState can hide a test, and hidden tests are left out of both the pane

@@ -52,10 +52,10 @@ namespace DTool {
                 path = DiagToolPaths.GetOutputPath();
                 xmlFileName = path + "Results.nfo";
             } else {
-                // Everything up to and including the last backslash is the folder. A bare file
+                // Everything up to and including the last separator is the folder. A bare file
                 // name gives an empty folder, which falls back to the startup path, while
                 // xmlFileName keeps the bare name and so resolves against the current directory.
-                path = FileName.Substring(0, FileName.LastIndexOf('\\') + 1);
+                path = FileName.Substring(0, FileName.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                 if(String.IsNullOrEmpty(path))
                     path = Application.StartupPath;
                 xmlFileName = FileName;
@@ -121,7 +121,7 @@ namespace DTool {
                 xNext.ChildNodes[2].InnerText = res.Status.ToString();
                 // A scan that did not succeed always gets a non-empty Details entry, falling back
                 // to "Internal Error" when the plug-in supplied no message.
-                if(res.Status != ScanStatus.Success) {
+                if(res.Status != ScanStatus.OK) {
                     string err = "Internal Error";
                     if(!String.IsNullOrEmpty(res.ErrorMessage))
                         err = res.ErrorMessage;
@@ -130,7 +130,7 @@ namespace DTool {
                 xSummery.AppendChild(xNext);
                 // Only successful scans with XML get a detailed entry; failed scans appear in the
                 // summary only.
-                if (res.XmlRepresentation != null && res.Status == ScanStatus.Success) {
+                if (res.XmlRepresentation != null && res.Status == ScanStatus.OK) {
                     XmlNode xScans = xRoot.SelectSingleNode("//Category[@name='Scans']");
                     // The query starts with "//", so it searches the whole document rather than
                     // only under Scans, and may remove a same-named Category elsewhere, such as a
@@ -159,7 +159,7 @@ namespace DTool {
             try {
                 DiagToolDetailedTestResults testRes;
                 if(timedout)
-                    testRes = new DiagToolDetailedTestResults(DiagToolTestResult.Aborted, "Test timed out");
+                    testRes = new DiagToolDetailedTestResults(DiagToolTestResult.NA, "Test timed out");
                 else
                     testRes = test.ResultsOfLastRun;
                 XmlElement xRoot = xmlDoc.DocumentElement;
@@ -178,11 +178,11 @@ namespace DTool {
                 xNext.ChildNodes[0].InnerText = test.Name;
                 xNext.ChildNodes[1].InnerText = "Test";
                 // Precedence for the Result text: timeout first, then any input state other than
-                // DataObtained, then the plug-in's own result. CloseLog counts these strings, and
+                // OK, then the plug-in's own result. CloseLog counts these strings, and
                 // "Timed out" or an unmatched state name falls into Aborted.
                 if(timedout)
                     xNext.ChildNodes[2].InnerText = "Timed out";
-                else if(state != DiagToolTestInputState.DataObtained)
+                else if(state != DiagToolTestInputState.OK)
                     xNext.ChildNodes[2].InnerText = state.ToString();
                 else
                     xNext.ChildNodes[2].InnerText = testRes.TestResult.ToString();
@@ -207,7 +207,7 @@ namespace DTool {
                 xNext.ChildNodes[0].InnerXml = "<Item>Name</Item><Value>" + test.Name + "</Value>";
                 string[] details = null;
                 string title = "Details";
-                if(state == DiagToolTestInputState.DataObtained){                    
+                if(state == DiagToolTestInputState.OK){                    
                     xNext.ChildNodes[1].InnerXml = "<Item>Result</Item><Value>" + testRes.TestResult.ToString() + "</Value>";
                     // An empty result detail is reported as "Internal Error" so the entry is never
                     // blank.
@@ -228,7 +228,7 @@ namespace DTool {
                         if(!String.IsNullOrEmpty(s)) {
                             // Only the first non-empty line carries the "Details" label; later
                             // lines get an empty Item so they read as continuation rows. With no
-                            // arguments to check, the not-DataObtained branch adds no detail rows.
+                            // arguments to check, the not-OK branch adds no detail rows.
                             if(first)
                                 first = false;
                             else
@@ -482,13 +482,13 @@ namespace DTool {
                 root = Path + "DiagTool\\Outputs\\";
             }
 
-            if (!root.EndsWith("\\")) {
-                root += "\\";
+            if (!root.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString())) {
+                root += System.IO.Path.DirectorySeparatorChar;
             }
-            path = root + date + "\\";
+            path = root + date + System.IO.Path.DirectorySeparatorChar;
             int i = 0;
             while (Directory.Exists(path)) {
-                path = root + date + "_v" + i + "\\";
+                path = root + date + "_v" + i + System.IO.Path.DirectorySeparatorChar;
                 i++;
                 if (i == 20) {
                     throw new Exception("Unable to run scan");

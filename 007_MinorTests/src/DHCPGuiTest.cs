@@ -40,7 +40,7 @@ namespace MinorTests
         public string GuiHelpString { get { return HelpString; } }
         public DiagToolPlugIn.RunningSite Site
         {
-            get { return DiagToolPlugIn.RunningSite.Host; }
+            get { return DiagToolPlugIn.RunningSite.vPro; }
         }
         public string Version { get { return GetType().Assembly.GetName().Version.ToString(); } }
         public DiagToolPlugIn.DiagToolDetailedTestResults ResultsOfLastRun { get; private set; }
@@ -53,7 +53,7 @@ namespace MinorTests
             OptionsList = null;
 
             DiagToolArgCreationData ArgCreate = new DiagToolArgCreationData("Options List", "DHCP Options List from DHCP transaction", typeof(System.Collections.Hashtable));
-            ArgCreate.SettingMethod = DiagToolArgSettingMethod.Both;
+            ArgCreate.SettingMethod = DiagToolArgSettingMethod.UserOverride;
             ArgCreate.TryUpdateFromScans = this.OptionsFromScanParse;
             ArgCreate.UpdatingScanName = "Network";
             DiagToolArg Arg = new DiagToolArg(ArgCreate);
@@ -69,7 +69,7 @@ namespace MinorTests
         private bool OptionsFromScanParse(DiagToolPlugIn.DiagToolScanResultsCollection ScanResults, ref object value)
         {
             FileAndHashScanResults NetResults = (ScanResults["Network"]) as FileAndHashScanResults;
-            if ((NetResults != null) && (NetResults.Status == DiagToolPlugIn.ScanStatus.Ok) &&
+            if ((NetResults != null) && (NetResults.Status == DiagToolPlugIn.ScanStatus.OK) &&
                 NetResults.ResultsHash.ContainsKey("WS") && (bool)NetResults.ResultsHash["WS"])
             {
                 // OptionsList is also what CheckArgs looks at, so this field has to be set here as
@@ -162,10 +162,10 @@ namespace MinorTests
                         DiagToolXmlHelper.AddData(TestParms, "Option " + code, OptionsList[key].ToString());
                 }
                 LastArgCheckMessage = null;
-                return DiagToolTestInputState.Okay;
+                return DiagToolTestInputState.OK;
             }
             LastArgCheckMessage = "No DHCP options list provided. Try running network scan again";
-            return DiagToolTestInputState.NotOkay;
+            return DiagToolTestInputState.DataMissing;
         }
         public DiagToolPlugIn.DiagToolTestResult RunTest()
         {
@@ -186,29 +186,29 @@ namespace MinorTests
             ResultsDetail = new StringBuilder();
             // Checks run from least to most severe: each missing or unwanted option lowers the
             // result to Warn, and a missing domain name overrides everything with Fail.
-            result = DiagToolTestResult.Success;
+            result = DiagToolTestResult.Passed;
             if (DNSserver != null) ResultsDetail.Append( "DNS Server (option 6) is at " + DNSserver +"\r\n");
             else
             {
                 ResultsDetail.Append("Warning: DNS server is missing\r\n");
-                result = DiagToolTestResult.Warn;
+                result = DiagToolTestResult.PassedWithWarning;
             }
             if (HostFqdn != null) ResultsDetail.Append("Host FQDN is " + HostFqdn + "\r\n");
             else
             {
                 ResultsDetail.Append("Warning: Host FQDN is missing\r\n");
-                result = DiagToolTestResult.Warn;
+                result = DiagToolTestResult.PassedWithWarning;
             }
             if (DNShost != null)
             {
                 ResultsDetail.Append("Warning: There is also an option 0\r\n");
-                result = DiagToolTestResult.Warn;
+                result = DiagToolTestResult.PassedWithWarning;
             }
             if (DomainName != null) ResultsDetail.Append("Domain Name (option 15) is " + DomainName +"\r\n");
             else
             {
                 ResultsDetail.Append("Error: Domain Name is missing\r\n");
-                result = DiagToolTestResult.Fail;
+                result = DiagToolTestResult.Failed;
             }
 
             ResultsOfLastRun = new DiagToolPlugIn.DiagToolDetailedTestResults(result, ResultsDetail.ToString());

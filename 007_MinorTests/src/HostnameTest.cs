@@ -28,17 +28,17 @@ namespace MinorTests
         public string Version { get { return GetType().Assembly.GetName().Version.ToString(); } }
         public string LastArgCheckMessage { get { return null; } }
         public DiagToolPlugIn.DiagToolDetailedTestResults ResultsOfLastRun { get; private set; }
-        public DiagToolPlugIn.RunningSite Site { get { return DiagToolPlugIn.RunningSite.Host; } }
+        public DiagToolPlugIn.RunningSite Site { get { return DiagToolPlugIn.RunningSite.vPro; } }
         private StringBuilder ResultsDetail;
         public HostNameTest()
         {
             Args = new DiagToolArgsCollection();
-            DiagToolArgCreationData NewArg = new DiagToolArgCreationData(Properties.Resources.HC_amt_name, "Intel(R) AMT's hostname", typeof(string), DiagToolArgSettingMethod.Both);
+            DiagToolArgCreationData NewArg = new DiagToolArgCreationData(Properties.Resources.HC_amt_name, "Intel(R) AMT's hostname", typeof(string), DiagToolArgSettingMethod.UserOverride);
             NewArg.TryUpdateFromScans = this.UpdateFromAmtScan;
             NewArg.UpdatingScanName = "AMT";
             Args.AddArg(new DiagToolArg(NewArg));
 
-            NewArg = new DiagToolArgCreationData(Properties.Resources.HC_Host_name, "The hosting Intel(R) vPro(TM) platform's host name", typeof(string), DiagToolArgSettingMethod.Both);
+            NewArg = new DiagToolArgCreationData(Properties.Resources.HC_Host_name, "The hosting Intel(R) vPro(TM) platform's host name", typeof(string), DiagToolArgSettingMethod.UserOverride);
             NewArg.TryUpdateFromScans = this.UpdateFromHostScan;
             NewArg.UpdatingScanName = "Host";
             Args.AddArg(new DiagToolArg(NewArg));
@@ -88,12 +88,12 @@ namespace MinorTests
             return found;
         }
         /// <summary>
-        /// Both names must be non-empty; unlike the other tests, no message explains a NotOkay
+        /// Both names must be non-empty; unlike the other tests, no message explains a DataMissing
         /// result.
         /// </summary>
         public DiagToolTestInputState CheckArgs()
         {
-            DiagToolTestInputState state = DiagToolTestInputState.NotOkay;
+            DiagToolTestInputState state = DiagToolTestInputState.DataMissing;
             Args.XmlRepresentation = DiagToolPlugIn.DiagToolXmlHelper.CreateCategoryElement("");
             XmlElement TestParms = Args.XmlRepresentation;
             DiagToolXmlHelper.AddData(TestParms, "Intel(R) AMT's hostname", Args[Properties.Resources.HC_amt_name] as string);
@@ -101,7 +101,7 @@ namespace MinorTests
             if (!string.IsNullOrEmpty(Args[Properties.Resources.HC_amt_name] as string) &&
                 !string.IsNullOrEmpty(Args[Properties.Resources.HC_Host_name] as string))
             {
-                state = DiagToolTestInputState.Okay;
+                state = DiagToolTestInputState.OK;
             }
             return state;
         }
@@ -109,8 +109,8 @@ namespace MinorTests
         {
             DiagToolTestResult result;
             // Also rebuilds the argument XML on every run.
-            if (CheckArgs() != DiagToolTestInputState.Okay) 
-            { result = DiagToolTestResult.NotRun;
+            if (CheckArgs() != DiagToolTestInputState.OK) 
+            { result = DiagToolTestResult.NA;
               return result;
             }    
                         
@@ -120,7 +120,7 @@ namespace MinorTests
             if(((string)(Args[Properties.Resources.HC_amt_name])) == "NA")
             {
                 ResultsDetail.Append("No hostname for Intel(R) AMT's found by LMS, this means it is the same as host's");
-                result = DiagToolTestResult.Success;
+                result = DiagToolTestResult.Passed;
                 ResultsOfLastRun = new DiagToolPlugIn.DiagToolDetailedTestResults(result, ResultsDetail.ToString());
                 return result;
             }
@@ -135,12 +135,12 @@ namespace MinorTests
             // letters can differ.
             if ((amtHostname.ToLower()) == (HostHostname.ToLower()))
             {
-                result = DiagToolTestResult.Success;
+                result = DiagToolTestResult.Passed;
                 ResultsDetail.Append("Hostnames match.");
             }
             else
             {
-                result = DiagToolTestResult.Fail;
+                result = DiagToolTestResult.Failed;
                 ResultsDetail.Append("Hostnames do not match.");
             }
             

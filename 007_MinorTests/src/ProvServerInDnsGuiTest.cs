@@ -40,7 +40,7 @@ namespace MinorTests
         }
         public string GuiHelpString { get { return HelpString; } }
         public string Version { get { return GetType().Assembly.GetName().Version.ToString(); } }
-        public DiagToolPlugIn.RunningSite Site { get { return DiagToolPlugIn.RunningSite.Host; } }
+        public DiagToolPlugIn.RunningSite Site { get { return DiagToolPlugIn.RunningSite.vPro; } }
         public string LastArgCheckMessage {get; private set;}
         public DiagToolPlugIn.DiagToolDetailedTestResults ResultsOfLastRun { get; private set; }
         private StringBuilder ResultsDetail;
@@ -50,7 +50,7 @@ namespace MinorTests
             Args = new DiagToolArgsCollection();
             // The same creation data object is reused for the second argument, so each argument
             // has to be built and added before its fields are overwritten below.
-            DiagToolArgCreationData ArgFqdn = new DiagToolArgCreationData(Properties.Resources.Dns_Fqdn, Properties.Resources.Dns_Fqdn_desc, typeof(string), DiagToolArgSettingMethod.Both);
+            DiagToolArgCreationData ArgFqdn = new DiagToolArgCreationData(Properties.Resources.Dns_Fqdn, Properties.Resources.Dns_Fqdn_desc, typeof(string), DiagToolArgSettingMethod.UserOverride);
             ArgFqdn.TryUpdateFromScans = UpdateFromAmtScan;
             ArgFqdn.UpdatingScanName = "AMT";
             Args.AddArg(new DiagToolArg(ArgFqdn));
@@ -67,7 +67,7 @@ namespace MinorTests
         /// </summary>
         public DiagToolTestInputState CheckArgs()
         {
-            DiagToolTestInputState state = DiagToolTestInputState.NotOkay;
+            DiagToolTestInputState state = DiagToolTestInputState.DataMissing;
             Args.XmlRepresentation = DiagToolPlugIn.DiagToolXmlHelper.CreateCategoryElement("");
             XmlElement TestParms = Args.XmlRepresentation;
             DiagToolXmlHelper.AddData(TestParms, "Fqdn", Args[Properties.Resources.Dns_Fqdn] as string);
@@ -78,7 +78,7 @@ namespace MinorTests
                 !string.IsNullOrEmpty(Args[Properties.Resources.Dns_Domain] as string))
             {
                 LastArgCheckMessage = null;
-                state = DiagToolTestInputState.Okay;
+                state = DiagToolTestInputState.OK;
             }
             return state;
         }
@@ -107,17 +107,17 @@ namespace MinorTests
                 entry = Dns.GetHostEntry(ServerName);
                 // Only the first resolved address is reported.
                 ResultsDetail.AppendLine("Found host at " + entry.AddressList[0].ToString());
-                result = DiagToolTestResult.Success;
+                result = DiagToolTestResult.Passed;
             }
             catch (System.Net.Sockets.SocketException ex)
             {
                 ResultsDetail.AppendLine("Failed: " + ex.Message + "\r\n");
-                result = DiagToolTestResult.Fail;
+                result = DiagToolTestResult.Failed;
             }
             catch (Exception)
             {
                 ResultsDetail.AppendLine("Failed to find prov server");
-                result = DiagToolTestResult.Fail;
+                result = DiagToolTestResult.Failed;
             }
             ResultsOfLastRun = new DiagToolDetailedTestResults(result, ResultsDetail.ToString());
             return result;
@@ -130,7 +130,7 @@ namespace MinorTests
         /// </summary>
         private DiagToolTestResult LookForDefaultServerName()
         {
-            DiagToolTestResult result=DiagToolTestResult.Success;
+            DiagToolTestResult result=DiagToolTestResult.Passed;
             ResultsDetail = new StringBuilder();
             IPHostEntry entry;
             string DomainForTries = Args[Properties.Resources.Dns_Domain] as string;
@@ -155,12 +155,12 @@ namespace MinorTests
                     // enterprise and fails the test.
                     if (checkForOutsidePrinciple)
                     {
-                        result = DiagToolTestResult.Success;
+                        result = DiagToolTestResult.Passed;
                     }
                     else
                     {
                         ResultsDetail.AppendLine("Host seems outside enterprise, test failed!");
-                        result = DiagToolTestResult.Fail;
+                        result = DiagToolTestResult.Failed;
                     }
                 }
                 catch (System.Net.Sockets.SocketException ex)
@@ -171,7 +171,7 @@ namespace MinorTests
                     DomainForTries = dotIndex < 0 ? string.Empty : DomainForTries.Remove(0, (dotIndex + 1));
                     if (String.IsNullOrEmpty(DomainForTries))
                     {
-                        result = DiagToolTestResult.Fail;
+                        result = DiagToolTestResult.Failed;
                         break;
                     }
                     // Only DNS resolution failures move on to the parent domain; every other
@@ -181,7 +181,7 @@ namespace MinorTests
                 catch (Exception)
                 {
                     ResultsDetail.AppendLine("Failed due to internal error.");
-                    result = DiagToolTestResult.Fail;
+                    result = DiagToolTestResult.Failed;
                 }
                 break;
             }

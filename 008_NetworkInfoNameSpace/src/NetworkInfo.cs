@@ -105,7 +105,7 @@ namespace NetworkInfoNameSpace
 
         public RunningSite Site
         {
-            get { return RunningSite.AMTHost; }
+            get { return RunningSite.vPro; }
         }
         public event ScanCompletedDelegate ScanCompleted
         {
@@ -382,7 +382,7 @@ namespace NetworkInfoNameSpace
                         var parser = new DHCPParser();
                         options = parser.parse(sb.ToString());
 
-                        result.Status = ScanStatus.ScanSuccess;
+                        result.Status = ScanStatus.OK;
                    }
                     catch (Exception e)
                     {
@@ -391,7 +391,7 @@ namespace NetworkInfoNameSpace
                     }
                 }
             }
-            if(result.Status == ScanStatus.ScanSuccess)
+            if(result.Status == ScanStatus.OK)
             {
                 //sorting, in case of several options with same option-number. means we take the value from
                 //the item with smaller option order when it was sent in dhcp packets
@@ -466,7 +466,7 @@ namespace NetworkInfoNameSpace
             }
 
 
-            result.Status = ScanStatus.ScanSuccess;
+            result.Status = ScanStatus.OK;
             result.ErrorMessage = "";
 
         }

@@ -10,7 +10,8 @@ namespace ProvWiz
         ERR_INVALID_PARAMS,
         ERR_INVALID_POINTER,
         ERR_OUT_OF_RESOURCES,
-        ERR_MISMATCH
+        ERR_MISMATCH,
+        ERR_CERT_INVALID
     }
 
     public delegate void LogEntryWrittenCallback(string s);

@@ -25,7 +25,7 @@ namespace ProvWiz
             Args = new DiagToolArgsCollection();
             DiagToolArgCreationData ArgData;
 
-            ArgData = new DiagToolArgCreationData(Resources.Fqdn, "The provisioning server Fqdn", typeof(string), DiagToolArgSettingMethod.UpdatableWithOverride);
+            ArgData = new DiagToolArgCreationData(Resources.Fqdn, "The provisioning server Fqdn", typeof(string), DiagToolArgSettingMethod.UserOverride);
             ArgData.TryUpdateFromScans = OptionsFromAmtScanParse;
             ArgData.UpdatingScanName = "AMT";
             Args.AddArg(new DiagToolArg(ArgData));
@@ -49,7 +49,7 @@ namespace ProvWiz
             ArgData.TryUpdateFromScans = OptionsFromNetworkScanParse;
             Args.AddArg(new DiagToolArg(ArgData));
 
-            ArgData = new DiagToolArgCreationData(Resources.SuffixIsSecure, "Indicates if DNS suffix is secure (a suffix entered via Mebx or in production stages is secure, a suffix entered via SW agent is not)", typeof(int), DiagToolArgSettingMethod.SettableByUser);
+            ArgData = new DiagToolArgCreationData(Resources.SuffixIsSecure, "Indicates if DNS suffix is secure (a suffix entered via Mebx or in production stages is secure, a suffix entered via SW agent is not)", typeof(int), DiagToolArgSettingMethod.User);
             ArgData.TryStringParse = SuffixStringParse;
             DiagToolArg Arg = new DiagToolArg(ArgData);
             // -1 marks "not supplied"; CheckArgs and PreliminaryArgsCheck treat -1 as missing when
@@ -58,7 +58,7 @@ namespace ProvWiz
             Args.AddArg(Arg);
 
 
-            ArgData = new DiagToolArgCreationData(Resources.CNs, "List of CNs", typeof(List<string>), DiagToolArgSettingMethod.SettableByUser);
+            ArgData = new DiagToolArgCreationData(Resources.CNs, "List of CNs", typeof(List<string>), DiagToolArgSettingMethod.User);
             ArgData.TryStringParse = ListStringParse;
             Arg = new DiagToolArg(ArgData);
             // CNs and SANs start as empty lists rather than null because CheckArgs and
@@ -74,13 +74,13 @@ namespace ProvWiz
             Arg.Value = new List<string>();
             Args.AddArg(Arg);
 
-            ArgData = new DiagToolArgCreationData(Resources.RCFGCert, "RCFG Certificate chain", typeof(X509Chain), DiagToolArgSettingMethod.SettableByUser);
+            ArgData = new DiagToolArgCreationData(Resources.RCFGCert, "RCFG Certificate chain", typeof(X509Chain), DiagToolArgSettingMethod.User);
             ArgData.TryStringParse = CertStringParse;
             Args.AddArg(new DiagToolArg(ArgData));
 
             // Hashes is NonSettable, so its value can only come from the AMT scan through
             // OptionsFromAmtScanParse.
-            ArgData = new DiagToolArgCreationData(Resources.Hashes, "The embedded trusted root certifcate hashes", typeof(List<string>), DiagToolArgSettingMethod.NonSettable);
+            ArgData = new DiagToolArgCreationData(Resources.Hashes, "The embedded trusted root certifcate hashes", typeof(List<string>), DiagToolArgSettingMethod.Scan);
             ArgData.TryUpdateFromScans = OptionsFromAmtScanParse;
             ArgData.UpdatingScanName = "AMT";
             Args.AddArg(new DiagToolArg(ArgData));
@@ -286,7 +286,7 @@ namespace ProvWiz
             FileAndHashScanResults NetScanResults = ScanResults["Network"] as FileAndHashScanResults;
             // The Network scan is used only when it completed successfully and its "WS" flag is
             // true; otherwise the DHCP domain is taken from the Host scan's XML instead.
-            if (NetScanResults != null && NetScanResults.Status == ScanStatus.CompletedSuccessfuly && NetScanResults.ResultsHash.ContainsKey("WS") && (bool)NetScanResults.ResultsHash["WS"])
+            if (NetScanResults != null && NetScanResults.Status == ScanStatus.OK && NetScanResults.ResultsHash.ContainsKey("WS") && (bool)NetScanResults.ResultsHash["WS"])
             {
                 if (NetScanResults.ResultsHash.ContainsKey(15))
                 {
@@ -394,7 +394,7 @@ namespace ProvWiz
 
         public RunningSite Site
         {
-            get { return RunningSite.Client; }
+            get { return RunningSite.vPro; }
         }
 
         public string LastArgCheckMessage
@@ -431,7 +431,7 @@ namespace ProvWiz
             // The preliminary check runs first because CheckArgs alone does not require an AMT
             // version or one of FQDN, DNS suffix and domain name.
             DiagToolDetailedTestResults PreliminaryCheckResults = PreliminaryArgsCheck();
-            if (PreliminaryCheckResults.TestResult != DiagToolTestResult.Pass)
+            if (PreliminaryCheckResults.TestResult != DiagToolTestResult.Passed)
             {
                 ResultsOfLastRun = PreliminaryCheckResults;
                 return PreliminaryCheckResults.TestResult;
@@ -439,8 +439,8 @@ namespace ProvWiz
 
             // CheckArgs also rebuilds the XML representation of the args, so this call has that
             // side effect even when the preliminary check passed.
-            if (CheckArgs() != DiagToolTestInputState.ReadyToBeTested)
-                return DiagToolTestResult.NotSupported;
+            if (CheckArgs() != DiagToolTestInputState.OK)
+                return DiagToolTestResult.NA;
             
             
             PKIParams Params = new PKIParams();
@@ -471,7 +471,7 @@ namespace ProvWiz
             StreamReader sr = new StreamReader(ms);
             string ParamString = sr.ReadToEnd();
 
-            DiagToolTestResult res = ret ? DiagToolTestResult.Pass : DiagToolTestResult.Fail;
+            DiagToolTestResult res = ret ? DiagToolTestResult.Passed : DiagToolTestResult.Failed;
             ResultsOfLastRun = new DiagToolDetailedTestResults(res, ParamString);
             return res;
         }
@@ -480,7 +480,7 @@ namespace ProvWiz
         public DiagToolTestInputState CheckArgs()
         {
             StringBuilder SB = new StringBuilder();
-            DiagToolTestInputState State = DiagToolTestInputState.ReadyToBeTested;
+            DiagToolTestInputState State = DiagToolTestInputState.OK;
             //update xml representation
             SetArgsXmlRepresentation();
 
@@ -488,14 +488,14 @@ namespace ProvWiz
             if (((List<string>)Args[Resources.CNs]).Count == 0 && ((List<string>)Args[Resources.SANs]).Count == 0 && Args[Resources.RCFGCert] == null)
             {
                 SB.AppendLine("Neither an RCFG certificate nor CN or SAN list was provided. One of these must be provided for test to run");
-                State = DiagToolTestInputState.MissingArguments;
+                State = DiagToolTestInputState.DataMissing;
             }
 
             //is suffix is secure is supplied if configuration server is supplied?
             if (CheckStringArg(Resources.DNSSuffix) && ((int)Args[Resources.SuffixIsSecure]) == -1)
             {
                 SB.AppendLine("A DNS suffix is provided but it is not known if it is secure, please provide the \"SuffixIsSecure\" argument.");
-                State = DiagToolTestInputState.MissingArguments;
+                State = DiagToolTestInputState.DataMissing;
             }
             
             LastArgCheckMessage = SB.ToString();
@@ -505,27 +505,27 @@ namespace ProvWiz
         public DiagToolDetailedTestResults PreliminaryArgsCheck()
         {
             StringBuilder SB = new StringBuilder();
-            DiagToolTestResult State = DiagToolTestResult.Pass;
+            DiagToolTestResult State = DiagToolTestResult.Passed;
 
             //Amt version must be supplied
             if (!CheckStringArg(Resources.AmtVersion))
             {
                 SB.AppendLine("Error: Intel(R) AMT's version was not provided provided. Intel(R) AMT version is obligatory");
-                State = DiagToolTestResult.Fail;
+                State = DiagToolTestResult.Failed;
             }
 
             //do we have input at least for one of two types of inputs?
             if (((List<string>)Args[Resources.CNs]).Count == 0 && ((List<string>)Args[Resources.SANs]).Count == 0 && Args[Resources.RCFGCert] == null)
             {
                 SB.AppendLine("Error: Neither an RCFG certificate nor CN or SAN list was provided. One of these must be provided for test to run");
-                State = DiagToolTestResult.Fail;
+                State = DiagToolTestResult.Failed;
             }
 
             //is suffix is secure is supplied if configuration server is supplied?
             if (CheckStringArg(Resources.DNSSuffix) && ((int)Args[Resources.SuffixIsSecure]) == -1)
             {
                 SB.AppendLine("Error: A DNS suffix is provided but it is not known if it is secure, please provide the \"SuffixIsSecure\" argument.");
-                State = DiagToolTestResult.Fail;
+                State = DiagToolTestResult.Failed;
             }
             //if none of DNS suffix, op15 or FQDN is provided we do not have enough info to run test
             if ((!CheckStringArg(Resources.DNSSuffix)) && (!CheckStringArg(Resources.Fqdn) && (!CheckStringArg(Resources.Op15))))
@@ -533,7 +533,7 @@ namespace ProvWiz
                 SB.AppendLine("Neither one of the parameters \"FQDN\", \"DNSSuffix\" or \"Domain Name\" is provided.");
                 SB.AppendLine("Please provide one of them or rerun scans to extract them.");
                 SB.AppendLine("Note that if \"DNSSuffix\" is provided, \"SuffixIsSecure\" parameter must also be provided.");
-                State = DiagToolTestResult.Fail;
+                State = DiagToolTestResult.Failed;
 
             }
 

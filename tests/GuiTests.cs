@@ -1,0 +1,124 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using CertificateTests;
+using DiagToolGui;
+using DiagToolPlugIn;
+using DTool;
+using Xunit;
+
+namespace Security.Tests
+{
+    /// <summary>
+    /// DiagToolGui.exe's screens, walked as a user clicks through them.
+    /// </summary>
+    public class GuiTests
+    {
+        static MainScreen Start(string site)
+        {
+            MainScreen main = new MainScreen();
+            main.Show();
+            TestData.Find<RadioButton>(main, site).Checked = true;
+            TestData.Find<Button>(main, "NextBtn").PerformClick();
+            return main;
+        }
+
+        static List<SingleTestPanel> Tests(MainScreen main)
+        {
+            TestData.Find<Button>(main, "ProceedBtn").PerformClick();
+            return TestData.Field<List<SingleTestPanel>>(TestData.Field<TestsForm>(main, "TestF"), "Tests");
+        }
+
+        [Fact]
+        public void SiteChoiceReachesTheScansOfThatSite()
+        {
+            using (MainScreen main = Start("ConsoleRadio"))
+            {
+                ScansForm scans = TestData.Field<ScansForm>(main, "ScanF");
+                Assert.True(scans.Visible);
+                Assert.StartsWith("No scans, appropriate for this site", TestData.Find<Label>(scans, "ScansLabel").Text);
+                Assert.True(TestData.Find<Button>(main, "ProceedBtn").Enabled);
+                Assert.Equal(RunningSite.ManagementConsole, TestData.Field<DiagnosticsTool>(main, "DTool").Site);
+            }
+        }
+
+        [Fact]
+        public void TestsScreenListsTheSiteTestsWithTheirStates()
+        {
+            using (MainScreen main = Start("ConsoleRadio"))
+            {
+                List<SingleTestPanel> tests = Tests(main);
+                Assert.Equal(new[] { "MCCertStore", "Server Certificate" }, tests.Select(t => t.test.Name).OrderBy(n => n));
+                Assert.Equal(SingleTestPanelState.UserDataMissing, tests.Single(t => t.test.Name == "Server Certificate").State);
+                Assert.Equal(SingleTestPanelState.ReadyToRun, tests.Single(t => t.test.Name == "MCCertStore").State);
+            }
+        }
+
+        [Fact]
+        public void EnteredDataMakesATestReadyAndRunAllGivesEachResult()
+        {
+            using (MainScreen main = Start("ConsoleRadio"))
+            {
+                List<SingleTestPanel> tests = Tests(main);
+                SingleTestPanel cert = tests.Single(t => t.test.Name == "Server Certificate");
+                TestData.OnNextDialog<LoadCert>(dialog =>
+                {
+                    TestData.Find<TextBox>(dialog, "FileNameBox").Text = TestData.File("chain.pem");
+                    TestData.Find<Button>(dialog, "OkBtn").PerformClick();
+                });
+                cert.UserDataBtn.PerformClick();
+                Assert.Equal(SingleTestPanelState.ReadyToRun, cert.State);
+                Assert.Equal("Edit Data", cert.UserDataBtn.Text);
+
+                TestData.Find<Button>(main, "AllTestsBtn").PerformClick();
+                TestData.PumpUntil(() => tests.All(t => t.State != SingleTestPanelState.ReadyToRun));
+                Assert.All(tests, t => Assert.Equal(SingleTestPanelState.PassedWithWarnings, t.State));
+            }
+        }
+
+        [Fact]
+        public void ResultsShowTheClosedLogRowsAndTotals()
+        {
+            DiagnosticsTool tool = new DiagnosticsTool();
+            string dir = TestData.NewDir();
+            tool.InitLog("1", Path.Combine(dir, "Results.nfo"));
+            MCCertStore store = new MCCertStore();
+            store.RunTest();
+            tool.LogTestResult(store, DiagToolTestInputState.OK);
+            tool.LogTestResult(new CertTests(), DiagToolTestInputState.DataMissing);
+            tool.CloseLog();
+            using (ResultsForm results = new ResultsForm(tool))
+            {
+                results.LoadRes();
+                ListView rows = TestData.Find<ListView>(results, "ResultsList");
+                Assert.Equal(new[] { "MCCertStore Test PassedWithWarning", "Server Certificate Test DataMissing" },
+                    rows.Items.Cast<ListViewItem>().Select(i => string.Join(" ", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))));
+                string totals = TestData.Find<Label>(results, "TotalsLabel").Text;
+                Assert.Contains("Total Tests: 2", totals);
+                Assert.Contains("Passed With Warning: 1", totals);
+                Assert.Contains("Insufficient Data to run test: 1", totals);
+                Assert.Contains(dir, TestData.Find<Label>(results, "FolderLabel").Text);
+            }
+        }
+
+        [Fact]
+        public void LoadCertLoadsAPemChainAndRefusesAnotherFile()
+        {
+            LoadCert dialog = new LoadCert();
+            dialog.Show();
+            TextBox file = TestData.Find<TextBox>(dialog, "FileNameBox");
+            file.Text = TestData.File("notacert.pem");
+            TestData.Find<Button>(dialog, "OkBtn").PerformClick();
+            Assert.True(TestData.Find<Label>(dialog, "ErrorLabel").Visible);
+            Assert.True(dialog.Visible);
+            Assert.Null(dialog.Collection);
+
+            file.Text = TestData.File("chain.pem");
+            TestData.Find<Button>(dialog, "OkBtn").PerformClick();
+            Assert.Equal(2, dialog.Collection.Count);
+            Assert.Equal(TestData.File("chain.pem"), dialog.FullFileName);
+            Assert.False(dialog.Visible);
+        }
+    }
+}
