@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using CertificateTests;
 using DiagToolGui;
@@ -15,12 +17,29 @@ namespace Security.Tests
     /// </summary>
     public class GuiTests
     {
+        static bool Searched;
+
+        static void SearchDone(List<string> interfaces, bool sniffer)
+        {
+            Searched = true;
+        }
+
+        /// <summary>
+        /// Picks the site and waits for the interface search that loading the scans starts on a
+        /// pool thread, which must not outlive the window.
+        /// </summary>
         static MainScreen Start(string site)
         {
             MainScreen main = new MainScreen();
             main.Show();
+            ScansForm scans = TestData.Field<ScansForm>(main, "ScanF");
+            FieldInfo search = typeof(ScansForm).GetField("NetworkSearchDone", BindingFlags.Instance | BindingFlags.NonPublic);
+            search.SetValue(scans, Delegate.Combine((Delegate)search.GetValue(scans),
+                Delegate.CreateDelegate(search.FieldType, typeof(GuiTests).GetMethod("SearchDone", BindingFlags.Static | BindingFlags.NonPublic))));
+            Searched = false;
             TestData.Find<RadioButton>(main, site).Checked = true;
             TestData.Find<Button>(main, "NextBtn").PerformClick();
+            TestData.PumpUntil(() => Searched);
             return main;
         }
 
@@ -74,6 +93,45 @@ namespace Security.Tests
                 TestData.Find<Button>(main, "AllTestsBtn").PerformClick();
                 TestData.PumpUntil(() => tests.All(t => t.State != SingleTestPanelState.ReadyToRun));
                 Assert.All(tests, t => Assert.Equal(SingleTestPanelState.PassedWithWarnings, t.State));
+            }
+        }
+
+        [Fact]
+        public void StartScansRunsTheSiteScansOnTheGuessedInterface()
+        {
+            TestData.Machine(ScanTests.SmBios(true) + TestData.Adapters(true), ScanTests.Heci, ScanTests.Capture);
+            using (MainScreen main = Start("VProRadio"))
+            {
+                ScansForm scans = TestData.Field<ScansForm>(main, "ScanF");
+                NetworkAddendum network = TestData.Field<NetworkAddendum>(scans, "NetworkA");
+                TestData.PumpUntil(() => !network.Loading);
+                Assert.Equal(new[] { "[00000001] Wireless Adapter", "[00000002] Wired Adapter" }, network.Captions);
+                Assert.Equal(1, network.InterfaceBox.SelectedIndex);
+
+                TestData.Find<Button>(main, "RunBtn").PerformClick();
+                TestData.PumpUntil(() => TestData.Find<Button>(main, "ProceedBtn").Enabled);
+                List<SingleScanPanel> panels = TestData.Field<List<SingleScanPanel>>(scans, "scans");
+                Assert.Contains(panels, p => p.Scan.Name == "AMT");
+                Assert.Equal("Network", panels.Last().Scan.Name);
+                Assert.All(panels, p => Assert.Equal(SingleScanPanel.ScanState.Succeeded, p.State));
+                Assert.Equal("[00000002] Wired Adapter", panels.Last().Scan.Args["Interface"]);
+            }
+        }
+
+        [Fact]
+        public void QuestionMarkShowsTheTestHelp()
+        {
+            using (MainScreen main = Start("ConsoleRadio"))
+            {
+                SingleTestPanel store = Tests(main).Single(t => t.test.Name == "MCCertStore");
+                string shown = null;
+                TestData.OnNextDialog<Form>(box =>
+                {
+                    shown = TestData.Field<string>(box, "msgbox_text");
+                    box.Close();
+                }, "Test Help");
+                typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(store.QMarkBox, new object[] { EventArgs.Empty });
+                Assert.Equal("Help For \"MC Cert Store\" test.\n\n" + store.test.GuiHelpString, shown);
             }
         }
 

@@ -125,10 +125,10 @@ namespace Security.Tests
         }
     
         /// <summary>
-        /// Acts on the next dialog of type T once it is open; modal dialogs block the caller, so
-        /// a timer of the message loop finds it.
+        /// Acts on the next dialog of type T (and title, when given) once it is open; modal
+        /// dialogs block the caller, so a timer of the message loop finds it.
         /// </summary>
-        public static void OnNextDialog<T>(Action<T> act) where T : Form
+        public static void OnNextDialog<T>(Action<T> act, string title = null) where T : Form
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Interval = 50;
@@ -136,7 +136,7 @@ namespace Security.Tests
             {
                 foreach (Form f in Application.OpenForms)
                 {
-                    if (f is T && f.Visible)
+                    if (f is T && f.Visible && (title == null || f.Text == title))
                     {
                         timer.Stop();
                         act((T)f);

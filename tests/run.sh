@@ -4,7 +4,7 @@
 set -e
 cd "$(dirname "$0")/.."
 dotnet build Security.slnx -nologo -v q
-export MONO_IOMAP=all LD_LIBRARY_PATH="$PWD/out" MONO_REGISTRY_PATH="$(mktemp -d)"
+export MONO_IOMAP=all LD_LIBRARY_PATH="$PWD/out" MONO_REGISTRY_PATH="$(mktemp -d)" PATH="$PWD/stubs/bin:$PATH"
 set +e
 mono tests/bin/xunit.console.exe tests/bin/Security.Tests.dll -noappdomain -noshadow | tee /tmp/xunit.out
 rc=${PIPESTATUS[0]}
