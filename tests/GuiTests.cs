@@ -30,6 +30,7 @@ namespace Security.Tests
         /// </summary>
         static MainScreen Start(string site)
         {
+            TestData.ClearResultFolders();
             MainScreen main = new MainScreen();
             main.Show();
             ScansForm scans = TestData.Field<ScansForm>(main, "ScanF");
@@ -99,7 +100,7 @@ namespace Security.Tests
         [Fact]
         public void StartScansRunsTheSiteScansOnTheGuessedInterface()
         {
-            TestData.Machine(ScanTests.SmBios(true) + TestData.Adapters(true), ScanTests.Heci, ScanTests.Capture);
+            TestData.Machine(ScanTests.SmBios(true) + TestData.Adapters(true), ScanTests.Heci, ScanTests.Capture, "127.0.0.1 pc1.corp.com # LMS GENERATED LINE\n");
             using (MainScreen main = Start("VProRadio"))
             {
                 ScansForm scans = TestData.Field<ScansForm>(main, "ScanF");
@@ -115,6 +116,10 @@ namespace Security.Tests
                 Assert.Equal("Network", panels.Last().Scan.Name);
                 Assert.All(panels, p => Assert.Equal(SingleScanPanel.ScanState.Succeeded, p.State));
                 Assert.Equal("[00000002] Wired Adapter", panels.Last().Scan.Args["Interface"]);
+                Assert.Contains(panels, p => p.Scan.Name == "Host");
+                List<SingleTestPanel> tests = Tests(main);
+                foreach (string name in new[] { "Host Name", "DHCP", "DNS" })
+                    Assert.Equal(SingleTestPanelState.ReadyToRun, tests.Single(t => t.test.Name == name).State);
             }
         }
 

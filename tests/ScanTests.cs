@@ -1,6 +1,7 @@
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using System.Xml;
 using AMTInfoNameSpace;
@@ -92,6 +93,25 @@ namespace Security.Tests
             Assert.Equal(false, res.ResultsHash["WS"]);
             Assert.False(res.ResultsHash.ContainsKey(15));
             Assert.Equal("wired.example.com", res.ResultsHash["DhcpDomain"]);
+        }
+
+        [Fact]
+        public void HostScanGivesTheTestsTheHostNameAndDhcpDomain()
+        {
+            TestData.Machine(TestData.Adapter(1, "Static Adapter", "10.0.0.9", false, TestData.WiredId) + TestData.Adapters(true));
+            DiagToolScanResultsCollection results = new DiagToolScanResultsCollection();
+            results.AddResults(new HostInfo().RunScan(TestData.NewDir()));
+            MinorTests.HostNameTest hostName = new MinorTests.HostNameTest();
+            hostName.UpdateArgsFromScanResults(results);
+            Assert.Equal(Dns.GetHostName(), hostName.Args["Host Name"]);
+            MinorTests.ProvServerInDnsGuiTest dns = new MinorTests.ProvServerInDnsGuiTest();
+            dns.UpdateArgsFromScanResults(results);
+            Assert.Equal("wireless.example.com", dns.Args["Domain Name"]);
+
+            TestData.Machine(TestData.Adapters(false).Replace("'DHCPEnabled' type='bool'>true", "'DHCPEnabled' type='bool'>false"));
+            StringScanResults host = (StringScanResults)new HostInfo().RunScan(TestData.NewDir());
+            Assert.Equal(ScanStatus.OK, host.Status);
+            Assert.Null(host.XmlRepresentation.SelectSingleNode("Category[@name='Dhcp Domain Name']"));
         }
 
         [Fact]

@@ -27,6 +27,19 @@ namespace Security.Tests
             Machine(Adapters(true));
         }
 
+        /// <summary>
+        /// Removes the result folders that DiagnosticsTool names by the minute beside the runner,
+        /// as it gives up after 20 in one minute.
+        /// </summary>
+        public static void ClearResultFolders()
+        {
+            foreach (string dir in Directory.GetDirectories(Application.StartupPath))
+            {
+                if (System.Text.RegularExpressions.Regex.IsMatch(Path.GetFileName(dir), @"^[A-Z][a-z]{2}_\d\d_\d\d_\d\d(_v\d+)?$"))
+                    Directory.Delete(dir, true);
+            }
+        }
+
         public static string File(string name)
         {
             return Path.Combine(Root, "tests", "data", name);

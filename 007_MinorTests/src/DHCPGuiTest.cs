@@ -55,6 +55,7 @@ namespace MinorTests
             DiagToolArgCreationData ArgCreate = new DiagToolArgCreationData("Options List", "DHCP Options List from DHCP transaction", typeof(System.Collections.Hashtable));
             ArgCreate.SettingMethod = DiagToolArgSettingMethod.UserOverride;
             ArgCreate.TryUpdateFromScans = this.OptionsFromScanParse;
+            ArgCreate.TryStringParse = this.OptionsStringParse;
             ArgCreate.UpdatingScanName = "Network";
             DiagToolArg Arg = new DiagToolArg(ArgCreate);
             Arg.Value = null;
@@ -72,8 +73,6 @@ namespace MinorTests
             if ((NetResults != null) && (NetResults.Status == DiagToolPlugIn.ScanStatus.OK) &&
                 NetResults.ResultsHash.ContainsKey("WS") && (bool)NetResults.ResultsHash["WS"])
             {
-                // OptionsList is also what CheckArgs looks at, so this field has to be set here as
-                // well as the returned value.
                 OptionsList = new Hashtable();
                 if (NetResults.ResultsHash.ContainsKey(DNS_DomainNameDhcpCode))
                 {
@@ -145,11 +144,12 @@ namespace MinorTests
         }
 
         /// <summary>
-        /// Depends on OptionsList having been filled by the scan callback; a value set only through
-        /// Args is not seen here.
+        /// Reads the options from the argument, as RunTest does, so a list given as a param counts
+        /// as much as one from the Network scan.
         /// </summary>
         public DiagToolTestInputState CheckArgs()
         {
+            OptionsList = (Args == null) ? null : Args["Options List"] as Hashtable;
             if ((Args!=null)&&(OptionsList != null))
             {
                 Args.XmlRepresentation = DiagToolPlugIn.DiagToolXmlHelper.CreateCategoryElement("DHCP");

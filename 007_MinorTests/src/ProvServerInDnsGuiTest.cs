@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Net;
 using System.Text;
@@ -195,7 +196,10 @@ namespace MinorTests
             AmtResults = (results["AMT"]) as HashScanResults;
             if (AmtResults != null)
             {
-                value = AmtResults.ResultsHash["FQDN"];
+                // The AMT scan keeps each command's reply table under its command id; the FQDN is
+                // in the table of 67108915, as ProvWizardGuiPlugIn reads it.
+                Hashtable FQDNmap = AmtResults.ResultsHash[67108915] as Hashtable;
+                value = FQDNmap == null ? null : FQDNmap["FQDN"];
                 return true;
             }
             return false;
