@@ -569,8 +569,9 @@ namespace DTool {
             // the second, the order is reversed, so root-first files also work.
             if ((collection.Count > 1) && (collection[0].Issuer != collection[1].Subject)) {
                 var newCollection = new System.Security.Cryptography.X509Certificates.X509Certificate2Collection();
-                foreach (var c in collection) {
-                    newCollection.Insert(0,c);
+                // Added from the end: Mono's Insert refuses index 0 on an empty collection.
+                for (int j = collection.Count - 1; j >= 0; j--) {
+                    newCollection.Add(collection[j]);
                 }
                 collection = newCollection;
             }
