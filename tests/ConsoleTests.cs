@@ -95,7 +95,10 @@ namespace Security.Tests
             string output = RunFile("<plugin name='PKI'><param name='CNs'><Value>pc1.corp.example.com</Value><Value>pc2</Value></param>"
                 + "<param name='RCFG Cert' file='true'>" + TestData.File("chain.pem") + "</param>"
                 + "<param name='AMT Version'>6.0.0</param><param name='Nope'>1</param></plugin>"
-                + "<plugin name='Missing'/>", out report);
+                + "<plugin name='Missing'/><plugin name='DHCP'><param name='Options List'><Option Number='15'>corp.com</Option>"
+                + "<Option Number='6'>10.0.0.1</Option><Option Number='81'>pc1.corp.com</Option></param></plugin>", out report);
+            // The scans' values come first, so the options list given here is the one that runs.
+            Assert.Contains("Test DHCP Options: Passed", output);
             Assert.Contains("PKI: param \"Nope\" was not set", output);
             Assert.Contains("Test \"Missing\" is not loaded; skipped.", output);
             XmlNode args = report.SelectSingleNode("//Category[@name='PKI']/Category[@name='Input Arguments']");

@@ -38,6 +38,10 @@ namespace Security.Tests
             search.SetValue(scans, Delegate.Combine((Delegate)search.GetValue(scans),
                 Delegate.CreateDelegate(search.FieldType, typeof(GuiTests).GetMethod("SearchDone", BindingFlags.Static | BindingFlags.NonPublic))));
             Searched = false;
+            // With its window made, the search's result is marshalled to this thread, as it is
+            // once a user has looked at the screen; before that it would touch the controls from
+            // the pool thread.
+            IntPtr handle = scans.Handle;
             TestData.Find<RadioButton>(main, site).Checked = true;
             TestData.Find<Button>(main, "NextBtn").PerformClick();
             TestData.PumpUntil(() => Searched);
@@ -120,6 +124,51 @@ namespace Security.Tests
                 List<SingleTestPanel> tests = Tests(main);
                 foreach (string name in new[] { "Host Name", "DHCP", "DNS" })
                     Assert.Equal(SingleTestPanelState.ReadyToRun, tests.Single(t => t.test.Name == name).State);
+            }
+        }
+
+        [Fact]
+        public void CancelReturnsEveryScanPanelToItsFirstState()
+        {
+            TestData.Machine(ScanTests.SmBios(true) + TestData.Adapters(true), ScanTests.Heci, ScanTests.Capture);
+            using (MainScreen main = Start("VProRadio"))
+            {
+                ScansForm scans = TestData.Field<ScansForm>(main, "ScanF");
+                Button close = TestData.Find<Button>(main, "CloseBtn");
+                TestData.Find<Button>(main, "RunBtn").PerformClick();
+                Assert.Equal("Cancel", close.Text);
+                close.PerformClick();
+                Assert.Equal("Close", close.Text);
+                Assert.True(TestData.Find<Button>(main, "RunBtn").Enabled);
+                Assert.All(TestData.Field<List<SingleScanPanel>>(scans, "scans"), p => Assert.Equal(SingleScanPanel.ScanState.None, p.State));
+                // The scan that was under way goes on by itself; it must end before the next test.
+                System.Threading.Thread running = TestData.Field<System.Threading.Thread>(scans, "ScanRunningThread");
+                if (running != null)
+                    running.Join(60000);
+            }
+        }
+
+        [Fact]
+        public void ReadyTicksTheBoxOnceAndScanOnlyTestsNeverAskTheUser()
+        {
+            using (MainScreen main = Start("ConsoleRadio"))
+            {
+                List<SingleTestPanel> tests = Tests(main);
+                SingleTestPanel cert = tests.Single(t => t.test.Name == "Server Certificate");
+                Assert.False(cert.CheckBox.Checked);
+                Assert.Equal("Enter Data", cert.UserDataBtn.Text);
+                cert.test.Args["Server Certificate"] = CertAux.LoadCollectionFromFile(TestData.File("chain.pem"));
+                cert.RefreshState();
+                Assert.True(cert.CheckBox.Checked);
+                cert.CheckBox.Checked = false;
+                cert.RefreshState();
+                Assert.Equal(SingleTestPanelState.ReadyToRun, cert.State);
+                Assert.False(cert.CheckBox.Checked);
+
+                SingleTestPanel store = tests.Single(t => t.test.Name == "MCCertStore");
+                store.State = SingleTestPanelState.UserDataMissing;
+                Assert.Equal(SingleTestPanelState.ScanDataMissing, store.State);
+                Assert.False(store.UserDataBtn.Enabled);
             }
         }
 

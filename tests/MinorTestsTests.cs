@@ -47,5 +47,59 @@ namespace Security.Tests
             Assert.Equal(DiagToolTestResult.Passed, dhcp.RunTest());
             Assert.False(dhcp.Args.TrySetStringValue("Options List", "<p><Value>15</Value></p>", false));
         }
+    
+        static DiagToolTestResult Dhcp(string options, out string details)
+        {
+            DHCPGuiTest dhcp = new DHCPGuiTest();
+            Assert.True(dhcp.Args.TrySetStringValue("Options List", "<p>" + options + "</p>", false));
+            DiagToolTestResult res = dhcp.RunTest();
+            details = dhcp.ResultsOfLastRun.ResultsDetails;
+            return res;
+        }
+
+        [Fact]
+        public void DhcpVerdictsFailWithoutDomainAndWarnOnGapsOrOptionZero()
+        {
+            string details;
+            string full = "<Option Number='15'>corp.com</Option><Option Number='6'>10.0.0.1</Option><Option Number='81'>pc.corp.com</Option>";
+            Assert.Equal(DiagToolTestResult.Passed, Dhcp(full, out details));
+            Assert.Equal(DiagToolTestResult.PassedWithWarning, Dhcp(full + "<Option Number='0'>x</Option>", out details));
+            Assert.Contains("Warning: There is also an option 0", details);
+            Assert.Equal(DiagToolTestResult.PassedWithWarning, Dhcp(full.Replace("Number='6'", "Number='7'"), out details));
+            Assert.Contains("Warning: DNS server is missing", details);
+            Assert.Equal(DiagToolTestResult.Failed, Dhcp(full.Replace("Number='15'", "Number='16'"), out details));
+            Assert.Contains("Error: Domain Name is missing", details);
+        }
+
+        [Fact]
+        public void DnsTestWalksUpTheDomainForTheDefaultServer()
+        {
+            ProvServerInDnsGuiTest dns = new ProvServerInDnsGuiTest();
+            Assert.Equal(DiagToolTestInputState.DataMissing, dns.CheckArgs());
+            Assert.True(dns.Args.TrySetStringValue("Domain Name", "a.b.invalid", false));
+            Assert.Equal(DiagToolTestInputState.OK, dns.CheckArgs());
+            Assert.Equal(DiagToolTestResult.Failed, dns.RunTest());
+            string details = dns.ResultsOfLastRun.ResultsDetails;
+            Assert.True(details.IndexOf("Looked for provisionserver.a.b.invalid") < details.IndexOf("Looked for provisionserver.b.invalid"));
+            Assert.Contains("Looked for provisionserver.invalid", details);
+        }
+
+        [Fact]
+        public void HostNamesCompareIgnoringCaseAndNaMeansTheSame()
+        {
+            HostNameTest test = new HostNameTest();
+            test.UpdateArgsFromScanResults(Amt(null, "PC1.corp.com"));
+            Assert.Equal("PC1", test.Args["AMT Host Name"]);
+            Assert.Equal(DiagToolTestResult.NA, test.RunTest());
+            Assert.True(test.Args.TrySetStringValue("Host Name", "pc1", false));
+            Assert.Equal(DiagToolTestResult.Passed, test.RunTest());
+            Assert.True(test.Args.TrySetStringValue("Host Name", "pc2", false));
+            Assert.Equal(DiagToolTestResult.Failed, test.RunTest());
+
+            test.UpdateArgsFromScanResults(Amt(null, null));
+            Assert.Equal("NA", test.Args["AMT Host Name"]);
+            Assert.Equal(DiagToolTestResult.Passed, test.RunTest());
+            Assert.StartsWith("No hostname for ", test.ResultsOfLastRun.ResultsDetails);
+        }
     }
 }

@@ -172,6 +172,7 @@ namespace Security.Tests
             Assert.True(v.Equals(new ProjectVersionType("6.0.3.1234")));
             Assert.False(v.Equals("6.0.3.1234"));
             Assert.True(new ProjectVersionType("6.0.3") < v && v > new ProjectVersionType("6.0.2.9999"));
+            Assert.True(new ProjectVersionType("6.0.9.9") < new ProjectVersionType("6.1.0") && !(new ProjectVersionType("6.1.0") < v));
         }
 
         [Fact]
