@@ -1,7 +1,7 @@
 # Source from bash (". stubs/env.sh") to run the programs on the sample machine under stubs/sample:
 # the stand-ins read their data from STUB_DATA, Mono's registry from MONO_REGISTRY_PATH, and
-# ipconfig comes from stubs/bin. The registry values that hold paths are written here, since
-# they must be absolute: wireshark's install folder and the folder of the hosts file.
+# ipconfig and explorer.exe come from stubs/bin. The registry values that hold paths are written
+# here, since they must be absolute: wireshark's install folder and the folder of the hosts file.
 STUBS=$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)
 export STUB_DATA="$STUBS/sample"
 export MONO_REGISTRY_PATH="$STUBS/sample/registry"

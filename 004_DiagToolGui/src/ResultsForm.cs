@@ -52,7 +52,7 @@ namespace DiagToolGui {
 
         private void OpenBtn_Click(object sender, EventArgs e) {
             try {
-                Process.Start(DTool.LogPath);
+                Process.Start("explorer.exe", "\"" + DTool.LogPath + "\"");
             } catch (Exception ex) {
                 MessageBox.Show(ex.Message, "Open Results Folder", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }

@@ -113,7 +113,7 @@ namespace DiagToolGui {
             this.AnyRadio.Name = "AnyRadio";
             this.AnyRadio.Size = new System.Drawing.Size(300, 22);
             this.AnyRadio.TabIndex = 3;
-            this.AnyRadio.Text = "Any site (all scans and tests)";
+            this.AnyRadio.Text = "Any site (all tests)";
             // 
             // NextBtn
             // 
