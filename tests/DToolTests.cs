@@ -64,6 +64,37 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void ReportKeepsMarkupAsTextAndReplacesOnlyItsOwnCategories()
+        {
+            DiagnosticsTool tool = new DiagnosticsTool();
+            tool.InitLog("1", Path.Combine(TestData.NewDir(), "Results.nfo"));
+            foreach (string name in new[] { "R&D <lab>", "Tests", "MCCertStore" })
+            {
+                DiagToolScanResults scan = new DiagToolScanResults();
+                scan.ScanName = name;
+                scan.Status = ScanStatus.OK;
+                scan.XmlRepresentation = DiagToolXmlHelper.CreateCategoryElement(name);
+                tool.LogScanResult(scan);
+            }
+            MCCertStore store = new MCCertStore();
+            store.RunTest();
+            tool.LogTestResult(store, DiagToolTestInputState.OK);
+            CertTests cert = new CertTests();
+            Assert.True(cert.Args.TrySetStringValue("Server Certificate", File.ReadAllText(TestData.File("ampersand.pem")), false));
+            Assert.Equal(DiagToolTestInputState.OK, cert.CheckArgs());
+            cert.RunTest();
+            tool.LogTestResult(cert, DiagToolTestInputState.OK);
+
+            XmlDocument report = tool.XmlResults;
+            Assert.Equal(new[] { "R&D <lab>", "Tests", "MCCertStore" },
+                report.SelectNodes("//Category[@name='Scans']/Category").Cast<XmlElement>().Select(c => c.GetAttribute("name")));
+            Assert.Equal("Added results of scan \"R&D <lab>\"", report.SelectSingleNode("//Category[@name='Log']/Data/Description").InnerText);
+            XmlNode tests = report.SelectSingleNode("/MsInfo/Category/Category[@name='Tests']");
+            Assert.NotNull(tests.SelectSingleNode("Category[@name='MCCertStore']"));
+            Assert.Contains(tests.SelectNodes("Category[@name='Server Certificate']/Data/Value").Cast<XmlNode>(), v => v.InnerText.Contains("\"R&D provisioning server\""));
+        }
+
+        [Fact]
         public void PluginListsFindByName()
         {
             DiagnosticsTool tool = new DiagnosticsTool();

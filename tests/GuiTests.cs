@@ -95,7 +95,12 @@ namespace Security.Tests
                 Assert.Equal(SingleTestPanelState.ReadyToRun, cert.State);
                 Assert.Equal("Edit Data", cert.UserDataBtn.Text);
 
-                TestData.Find<Button>(main, "AllTestsBtn").PerformClick();
+                Button all = TestData.Find<Button>(main, "AllTestsBtn");
+                all.PerformClick();
+                TestsForm form = TestData.Field<TestsForm>(main, "TestF");
+                System.Threading.Thread run = TestData.Field<System.Threading.Thread>(form, "BackThread");
+                all.PerformClick();
+                Assert.Same(run, TestData.Field<System.Threading.Thread>(form, "BackThread"));
                 TestData.PumpUntil(() => tests.All(t => t.State != SingleTestPanelState.ReadyToRun));
                 Assert.All(tests, t => Assert.Equal(SingleTestPanelState.PassedWithWarnings, t.State));
             }
@@ -124,6 +129,32 @@ namespace Security.Tests
                 List<SingleTestPanel> tests = Tests(main);
                 foreach (string name in new[] { "Host Name", "DHCP", "DNS" })
                     Assert.Equal(SingleTestPanelState.ReadyToRun, tests.Single(t => t.test.Name == name).State);
+            }
+        }
+
+        [Fact]
+        public void NoCheckedScanEndsTheRunAndBackLeadsToAnotherSite()
+        {
+            using (MainScreen main = Start("VProRadio"))
+            {
+                ScansForm scans = TestData.Field<ScansForm>(main, "ScanF");
+                TestData.PumpUntil(() => !TestData.Field<NetworkAddendum>(scans, "NetworkA").Loading);
+                foreach (SingleScanPanel panel in TestData.Field<List<SingleScanPanel>>(scans, "scans"))
+                    panel.ScanCheckBox.Checked = false;
+                TestData.Find<Button>(main, "RunBtn").PerformClick();
+                TestData.PumpUntil(() => TestData.Find<Button>(main, "ProceedBtn").Enabled);
+                Assert.Equal("Close", TestData.Find<Button>(main, "CloseBtn").Text);
+
+                int backs = 0;
+                scans.Back += () => backs++;
+                TestData.Find<Button>(main, "BackBtn").PerformClick();
+                Assert.Equal(1, backs);
+                Searched = false;
+                TestData.Find<RadioButton>(main, "ConsoleRadio").Checked = true;
+                TestData.Find<Button>(main, "NextBtn").PerformClick();
+                TestData.PumpUntil(() => Searched);
+                Assert.Empty(TestData.Field<List<SingleScanPanel>>(scans, "scans"));
+                Assert.StartsWith("No scans, appropriate for this site", TestData.Find<Label>(scans, "ScansLabel").Text);
             }
         }
 
@@ -211,6 +242,35 @@ namespace Security.Tests
                 Assert.Contains("Passed With Warning: 1", totals);
                 Assert.Contains("Insufficient Data to run test: 1", totals);
                 Assert.Contains(dir, TestData.Find<Label>(results, "FolderLabel").Text);
+            }
+        }
+
+        [Fact]
+        public void ProvParamTakesOnlyAListedSuffixMethod()
+        {
+            ProvWiz.ProvWizardGuiPlugIn pki = new ProvWiz.ProvWizardGuiPlugIn();
+            Assert.True(pki.Args.TrySetStringValue("DNSSuffix", "corp.com", false));
+            Assert.True(pki.Args.TrySetStringValue("CNs", "<p><Value>provserver.corp.com</Value></p>", false));
+            using (Form dialog = pki.CreateForm())
+            {
+                dialog.Show();
+                ComboBox method = TestData.Find<ComboBox>(dialog, "DnsOriginBox");
+                method.SelectedIndex = 0;
+                method.Text = "Mebx, edited";
+                bool refused = false;
+                TestData.OnNextDialog<Form>(box =>
+                {
+                    refused = true;
+                    box.Close();
+                }, "DNS suffix source missing");
+                TestData.Find<Button>(dialog, "OkBtn").PerformClick();
+                Assert.True(refused);
+                Assert.True(dialog.Visible);
+
+                method.Text = "SW Agent";
+                TestData.Find<Button>(dialog, "OkBtn").PerformClick();
+                Assert.Equal(0, pki.Args["SuffixIsSecure"]);
+                Assert.False(dialog.Visible);
             }
         }
 

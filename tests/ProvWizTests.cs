@@ -86,6 +86,10 @@ namespace Security.Tests
             PKIParams wild = Params("6.0.0", "*.corp.com");
             wild.FQDN = "pc.corp.com";
             Assert.True(Check(wild));
+            wild.FQDN = "pc.evilcorp.com";
+            Assert.False(Check(wild));
+            wild.FQDN = "a.pc.corp.com";
+            Assert.False(Check(wild));
             PKIParams literal = Params("3.0.8", "*.corp.com");
             literal.FQDN = "pc.corp.com";
             Assert.False(Check(literal));

@@ -104,6 +104,7 @@ namespace DiagToolGui {
         /// Bold or no bold.
         /// </summary>
         public void Bolden(bool bold) {
+            Font OldFont = OpLabel.Font;
             if (bold) {
                 // Builds a new Font from the current one, so the family and size are kept and only
                 // the style changes.
@@ -111,6 +112,8 @@ namespace DiagToolGui {
             } else {
                 OpLabel.Font = new Font(OpLabel.Font, FontStyle.Regular);
             }
+            // The label owns its font, so the one replaced is released.
+            OldFont.Dispose();
         }
 
         protected override void Dispose(bool disposing) {

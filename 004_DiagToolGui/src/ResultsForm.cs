@@ -36,14 +36,14 @@ namespace DiagToolGui {
                 FolderLabel.Text = "Nothing has been logged yet.";
                 return;
             }
-            foreach (XmlNode row in doc.SelectNodes("//Category[@name='Summary']/Data")) {
+            foreach (XmlNode row in doc.SelectNodes("/MsInfo/Category/Category[@name='Summary']/Data")) {
                 ListViewItem item = new ListViewItem(row["Name"].InnerText);
                 item.SubItems.Add(row["Type"].InnerText);
                 item.SubItems.Add(row["Result"].InnerText);
                 ResultsList.Items.Add(item);
             }
             StringBuilder totals = new StringBuilder();
-            foreach (XmlNode total in doc.SelectNodes("//Category[@name='Tests']/Data")) {
+            foreach (XmlNode total in doc.SelectNodes("/MsInfo/Category/Category[@name='Tests']/Data")) {
                 totals.AppendLine(total["Item"].InnerText + ": " + total["Value"].InnerText);
             }
             TotalsLabel.Text = totals.ToString();

@@ -46,9 +46,7 @@ namespace DiagToolGui {
             _Btns.RunBtn.Click += new EventHandler(RunScans);
             _Btns.CloseBtn.Click += new EventHandler(CloseBtn_Click);
             _Btns.ProceedBtn.Click += new EventHandler(ProceedBtn_Click);
-            _Btns.BackBtn.Click += delegate {
-                InvokeBack();
-            };
+            _Btns.BackBtn.Click += new EventHandler(this.BackBtn_Click);
             NetworkSearchDone += new NetworkSearch(ScansForm_NetworkSearchDone);
             VisibleChanged += new EventHandler(ScansForm_VisibleChanged);
         }
@@ -172,6 +170,8 @@ namespace DiagToolGui {
             }
 
             scans = new List<SingleScanPanel>();
+            // The network panel of an earlier load is found again below if its scan still applies.
+            NetworkPanel = null;
 
             foreach (IDiagToolScanPlugIn sc in DTool.ScanPlugIns) {
                 // Make a panel for each scan
@@ -316,9 +316,9 @@ namespace DiagToolGui {
                     _Btns.CloseBtn.Text = "Close";
                     _Btns.ProceedBtn.Enabled = true;
                     _Btns.RunBtn.Enabled = true;
-                    // A new handler is added on every completed run, so after n runs one Back
-                    // click calls InvokeBack n + 1 times, counting the delegate added in the
-                    // constructor.
+                    // Removed before it is added, so Back stays subscribed once however many runs
+                    // complete.
+                    _Btns.BackBtn.Click -= new EventHandler(this.BackBtn_Click);
                     _Btns.BackBtn.Click += new EventHandler(this.BackBtn_Click);
                     _Btns.BackBtn.Enabled = true;
 
@@ -347,13 +347,12 @@ namespace DiagToolGui {
         /// Runs on the background thread started by RunScans(object, EventArgs). Every control
         /// access goes through BeginInvoke/EndInvoke to the UI thread, so each progress update
         /// finishes before the next scan starts. Unchecked entries are skipped, and CompletedAll is
-        /// raised only when the list is non-empty.
+        /// raised even when the list is empty, so the buttons leave their running state.
         /// </summary>
         private void RunScans(List<SingleScanPanel> ScansToRun) {
-            // With a null or empty list this returns before CompletedAll, so Done is not raised
-            // and the buttons stay in their running state.
             if (ScansToRun == null || ScansToRun.Count == 0) {
                 DTool.LogEvent("No scans to run.");
+                EndInvoke(BeginInvoke(new Action<ScanProgressStages, SingleScanPanel>(Progress), ScanProgressStages.CompletedAll, null));
                 return;
             }
 

@@ -24,6 +24,7 @@ namespace DiagToolGui
             set
             {
                 _state = value;
+                Image OldImage = StatusIcon.Image;
                 // Shown first so each branch only needs to hide it; None is the only state that
                 // hides it again.
                 StatusIcon.Visible = true;
@@ -46,6 +47,9 @@ namespace DiagToolGui
                     ScanCheckBox.Enabled = false;
                     break;
                 }
+                // Each state gets a new image, so the one it replaces is released.
+                if (OldImage != null)
+                    OldImage.Dispose();
             }
         }
 

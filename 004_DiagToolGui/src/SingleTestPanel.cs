@@ -97,7 +97,7 @@ namespace DiagToolGui
                     CheckBox.Enabled = true;
                     // The box is ticked only when data has just become complete, so a test the
                     // user unticked stays unticked on later refreshes.
-                    if (OldState == SingleTestPanelState.UserDataMissing)
+                    if (OldState == SingleTestPanelState.UserDataMissing || OldState == SingleTestPanelState.ScanDataMissing)
                     {
                         CheckBox.Checked = true;
                     }
@@ -146,6 +146,7 @@ namespace DiagToolGui
             if (form != null)
             {
                 form.ShowDialog();
+                form.Dispose();
             }
             // Refresh runs even when the test offers no form, so the status still picks up changed
             // scan results.

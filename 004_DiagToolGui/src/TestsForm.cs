@@ -152,6 +152,10 @@ namespace DiagToolGui {
 			RunTests(this.Tests.FindAll(delegate(SingleTestPanel stp) { return stp.CheckBox.Checked; }));
 		}
 		private void RunTests(List<SingleTestPanel> TestsToRun) {
+			// A click while a run is under way starts no second run beside it.
+			if ((this.BackThread != null) && this.BackThread.IsAlive) {
+				return;
+			}
 			// Running Selected with nothing checked gives an empty list, which is only logged.
 			if ((TestsToRun == null) || (TestsToRun.Count == 0)) {
 				this.DTool.LogEvent("No Tests to run");
@@ -159,7 +163,7 @@ namespace DiagToolGui {
 			}
 			this.DTool.LogEvent("Running Tests...");
 			// Every checkbox is locked, not just the ones being run, so the selection cannot
-			// change during a run.
+			// change during a run; AllComplete unlocks them again.
 			foreach (SingleTestPanel stp in this.Tests) {
 				stp.CheckBox.Enabled = false;
 			}
@@ -218,6 +222,10 @@ namespace DiagToolGui {
 				case GuiOps.AllComplete: 
 					this._btns.ResBtn.Enabled = true;
 					this._btns.BackBtn.Enabled = true;
+					// Reapplying each panel's state unlocks the checkboxes that state allows.
+					foreach (SingleTestPanel panel in this.Tests) {
+						panel.State = panel.State;
+					}
 					this._btns.ResBtn.Select();
 					// Throws if nobody has subscribed to Done.
 					this.Done();

@@ -120,8 +120,7 @@ namespace DiagToolPlugIn
 
 
     /// <summary>
-    /// Files plus a key/value table. IsClear checks only the table, so listed files do not make it
-    /// non-clear.
+    /// Files plus a key/value table; clear only when neither holds anything.
     /// </summary>
     public class FileAndHashScanResults : FiledScanResults
     {
@@ -140,7 +139,7 @@ namespace DiagToolPlugIn
 
         public override bool IsClear
         {
-            get { return ResultsHash.Count == 0; }
+            get { return base.IsClear && ResultsHash.Count == 0; }
         }
     }
 
@@ -224,9 +223,8 @@ namespace DiagToolPlugIn
             }
             set
             {
-                // Only values of the exact base type are stored; derived result types are ignored
-                // silently.
-                if (value.GetType() == typeof(DiagToolScanResults))
+                // Results of the base type and of every derived result type are stored.
+                if (typeof(DiagToolScanResults).IsAssignableFrom(value.GetType()))
                 {
                     Results[name] = value;
                 }

@@ -10,6 +10,7 @@ using DiagToolPlugIn;
 using System.Xml;
 using System.Text.RegularExpressions;
 using System.Globalization;
+using System.Security;
 namespace DTool {
     public class DiagnosticsTool {
 
@@ -93,8 +94,8 @@ namespace DTool {
             XmlElement xRoot = xmlDoc.DocumentElement;
             XmlElement xLog = (XmlElement)xRoot.SelectSingleNode("//Category[@name='Log']");
             XmlElement xData = xmlDoc.CreateElement("Data");
-            // Title is parsed as markup, not text, so a title containing '<' or '&' throws here.
-            xData.InnerXml = "<Title>" + Title + "</Title><Success/><Description/><Details/>";
+            // Title is escaped, so a title containing '<' or '&' is kept as text.
+            xData.InnerXml = "<Title>" + SecurityElement.Escape(Title) + "</Title><Success/><Description/><Details/>";
             xLog.AppendChild(xData);
         }
 
@@ -102,9 +103,9 @@ namespace DTool {
             XmlElement xRoot = xmlDoc.DocumentElement;
             XmlElement xLog = (XmlElement)xRoot.SelectSingleNode("//Category[@name='Log']");
             XmlElement xData = xmlDoc.CreateElement("Data");
-            // Success is written with bool.ToString, giving "True" or "False". All four values are
-            // parsed as markup, and a null Description or Details yields an empty element.
-            xData.InnerXml = "<Title>" + Title + "</Title><Success>" + Success + "</Success><Description>" + Description + "</Description><Details>" + Details + "</Details>";
+            // Success is written with bool.ToString, giving "True" or "False". The texts are
+            // escaped, and a null Description or Details yields an empty element.
+            xData.InnerXml = "<Title>" + SecurityElement.Escape(Title) + "</Title><Success>" + Success + "</Success><Description>" + SecurityElement.Escape(Description) + "</Description><Details>" + SecurityElement.Escape(Details) + "</Details>";
             xLog.AppendChild(xData);
         }
 
@@ -132,11 +133,10 @@ namespace DTool {
                 // summary only.
                 if (res.XmlRepresentation != null && res.Status == ScanStatus.OK) {
                     XmlNode xScans = xRoot.SelectSingleNode("//Category[@name='Scans']");
-                    // The query starts with "//", so it searches the whole document rather than
-                    // only under Scans, and may remove a same-named Category elsewhere, such as a
-                    // test's. A scan name containing a quote breaks the expression, which the
-                    // catch below turns into a failure event.
-                    XmlNode xOldScan = xScans.SelectSingleNode("//Category[@name='" + res.ScanName + "']");
+                    // Only a category directly under Scans is replaced. A scan name containing a
+                    // quote breaks the expression, which the catch below turns into a failure
+                    // event.
+                    XmlNode xOldScan = xScans.SelectSingleNode("./Category[@name='" + res.ScanName + "']");
                     if(xOldScan != null) {
                         xOldScan.ParentNode.RemoveChild(xOldScan);
                     }
@@ -187,10 +187,9 @@ namespace DTool {
                 else
                     xNext.ChildNodes[2].InnerText = testRes.TestResult.ToString();
                 xSummery.AppendChild(xNext);
-                XmlNode xTests = xRoot.SelectSingleNode("//Category[@name='Tests']");
-                // As with scans, "//" searches the whole document for the old category, not just
-                // under Tests.
-                XmlNode xOldTest = xTests.SelectSingleNode("//Category[@name='" + test.Name + "']");
+                XmlNode xTests = xRoot.SelectSingleNode("/MsInfo/Category/Category[@name='Tests']");
+                // As with scans, only a category directly under Tests is replaced.
+                XmlNode xOldTest = xTests.SelectSingleNode("./Category[@name='" + test.Name + "']");
                 if(xOldTest != null) {
                     xOldTest.ParentNode.RemoveChild(xOldTest);
                 }
@@ -204,7 +203,7 @@ namespace DTool {
                 // attribute is set, which it does not touch, and before the detail rows are
                 // appended.
                 xNext.InnerXml = "<Data/><Data/>";
-                xNext.ChildNodes[0].InnerXml = "<Item>Name</Item><Value>" + test.Name + "</Value>";
+                xNext.ChildNodes[0].InnerXml = "<Item>Name</Item><Value>" + SecurityElement.Escape(test.Name) + "</Value>";
                 string[] details = null;
                 string title = "Details";
                 if(state == DiagToolTestInputState.OK){                    
@@ -233,12 +232,11 @@ namespace DTool {
                                 first = false;
                             else
                                 title = null;
-                            sb.Append("<Data><Item>" + title + "</Item><Value>" + s + "</Value></Data>");
+                            sb.Append("<Data><Item>" + title + "</Item><Value>" + SecurityElement.Escape(s) + "</Value></Data>");
                         }
                     }
                     // Appending through InnerXml reparses the whole category. Detail text is
-                    // inserted unescaped, so markup in results either becomes elements or throws,
-                    // ending in the failure event below.
+                    // escaped, so markup characters in results stay text.
                     xNext.InnerXml += sb.ToString();
                 }
 
@@ -263,7 +261,7 @@ namespace DTool {
                 if(xmlFileName != null) {
                     XmlElement xRoot = xmlDoc.DocumentElement;
                     XmlNode xSummary = xRoot.SelectSingleNode("//Category[@name='Summary']");
-                    XmlNode xTests = xRoot.SelectSingleNode("//Category[@name='Tests']");
+                    XmlNode xTests = xRoot.SelectSingleNode("/MsInfo/Category/Category[@name='Tests']");
                     // Data rows directly under Tests are earlier totals. They are removed so
                     // closing the log twice does not duplicate the counts.
                     XmlNodeList xRemData = xTests.SelectNodes("./Data");
@@ -313,7 +311,7 @@ namespace DTool {
         public void ReopenLog() {
             // Clearing Tests removes both the per-test categories and the totals so tests can be
             // logged and counted afresh.
-            XmlNode xTests = xmlDoc.SelectSingleNode("//Category[@name='Tests']");
+            XmlNode xTests = xmlDoc.SelectSingleNode("/MsInfo/Category/Category[@name='Tests']");
             while(xTests.HasChildNodes) {
                 xTests.RemoveChild(xTests.FirstChild);
             }

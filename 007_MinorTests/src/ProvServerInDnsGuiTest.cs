@@ -136,9 +136,10 @@ namespace MinorTests
             IPHostEntry entry;
             string DomainForTries = Args[Properties.Resources.Dns_Domain] as string;
             bool checkForOutsidePrinciple = true;
-            // Matches a domain that starts with "com" or "co." plus two word characters, such as
-            // "com" or "co.uk", which marks a lookup that has reached a public suffix.
-            Regex OutsideDomainRegex = new Regex(@"^co(m|\.\w{2})");
+            // Matches a domain whose first labels are "com" or "co." plus two word characters, such
+            // as "com", "com.au" or "co.uk", which marks a lookup that has reached a public
+            // suffix; "company.local" does not match.
+            Regex OutsideDomainRegex = new Regex(@"^co(m|\.\w{2})(\.|$)");
  
             while (true)
             {

@@ -768,8 +768,10 @@ namespace ProvWiz
         }
         /// <summary>
         /// Expects "*." followed by at least one character. It compares that remainder, ignoring
-        /// case, with the same number of characters taken from the end of Match, and Match must be
-        /// at least two characters longer than the remainder.
+        /// case, with the same number of characters taken from the end of Match, and the "*"
+        /// stands for exactly one label: what precedes the remainder in Match is one label and a
+        /// dot. For example, "*.corp.com" matches "pc.corp.com" but not "pc.evilcorp.com" or
+        /// "a.pc.corp.com".
         /// </summary>
         private ERR_CODE ExecWildCardMatch(string Name, string Match)
         {
@@ -781,7 +783,8 @@ namespace ProvWiz
                 {
                     string BeheadedMatch = Match.Substring(Match.Length - BeheadedLength, BeheadedLength);
                     string BeheadedName = Name.Substring(2);
-                    result = ExecLiteralMatch(BeheadedName, BeheadedMatch);
+                    if (Match.IndexOf('.') == Match.Length - BeheadedLength - 1)
+                        result = ExecLiteralMatch(BeheadedName, BeheadedMatch);
                 }
             }
             return result;

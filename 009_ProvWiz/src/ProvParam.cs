@@ -373,13 +373,13 @@ namespace ProvWiz
             DnsOriginBox.Items.AddRange(Origins.Keys.ToArray());
 
             // if no DNS suffix do not ask to chose DNS origin
-            if (test.Args[Properties.Resources.DNSSuffix] != null)
+            if (!String.IsNullOrEmpty((String)test.Args[Properties.Resources.DNSSuffix]))
             {
                 DnsOriginBox.Visible = true;
                 DnsOriginLabel.Visible = true;
                 DNSOriginReqLabel.Visible = true;
-                // This placeholder is not one of the items, so SelectedIndex stays -1 until the
-                // user picks one and OkBtn_Click rejects it.
+                // This placeholder is not one of the items, so OkBtn_Click rejects it until the
+                // user picks one.
                 DnsOriginBox.Text = "Select method";
                 DNSRequired = true;
                 SuffixPanel.Visible = true;
@@ -441,6 +441,7 @@ namespace ProvWiz
             LoadCert lc = new LoadCert();
             lc.FormClosed += lc_FormClosed;
             lc.ShowDialog();
+            lc.Dispose();
         }
 
         /// <summary>
@@ -515,14 +516,13 @@ namespace ProvWiz
             if (!String.IsNullOrEmpty((String)test.Args[Properties.Resources.DNSSuffix]))
             {
                 dns_suffix_provided = true;
-                if (DnsOriginBox.SelectedIndex == -1)
+                if (!Origins.ContainsKey(DnsOriginBox.Text))
                 {
                     DNSOriginReqLabel.ForeColor = System.Drawing.Color.Red;
                     DnsOriginBox.ForeColor = System.Drawing.Color.Red;
                     MessageBox.Show("Source of DNS suffix not provided, please provide it.", "DNS suffix source missing", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
                 }
-		        // DnsOriginBox.Text must equal a key, or the indexer throws KeyNotFoundException.
 		        dns_suffix_from_secure_source = Origins[DnsOriginBox.Text];
             }
 
