@@ -47,6 +47,56 @@ namespace Security.Tests
                 + string.Join(" ", amt.Concat(version).Select(b => b.ToString("X2"))) + "</property></object>";
         }
 
+        /// <summary>
+        /// An ACK whose options are in number order, then a Request that repeats options 81 and 54:
+        /// seventeen options, more than a sort handles by plain insertion.
+        /// </summary>
+        const string LongCapture = "<pdml><packet><proto name='bootp'>"
+            + "<field show='Option: (t=53,l=1) DHCP Message Type = DHCP ACK'/>"
+            + "<field show='Option: (t=1,l=4) Subnet Mask = 255.255.255.0'/>"
+            + "<field show='Option: (t=3,l=4) Router = 10.0.0.1'/>"
+            + "<field show='Option: (t=6,l=4) Domain Name Server = 10.0.0.1'/>"
+            + "<field show='Option: (t=15,l=8) Domain Name = &quot;corp.com&quot;'/>"
+            + "<field show='Option: (t=51,l=4) IP Address Lease Time = 8 days'/>"
+            + "<field show='Option: (t=54,l=4) DHCP Server Identifier = 10.0.0.1'/>"
+            + "<field show='Option: (t=58,l=4) Renewal Time Value = 4 days'/>"
+            + "<field show='Option: (t=59,l=4) Rebinding Time Value = 7 days'/>"
+            + "<field show='Option: (t=81,l=15) Client Fully Qualified Domain Name'><field name='bootp.fqdn.name' show='pc1.corp.com'/></field>"
+            + "</proto></packet><packet><proto name='bootp'>"
+            + "<field show='Option: (t=53,l=1) DHCP Message Type = DHCP Request'/>"
+            + "<field show='Option: (t=60,l=8) Vendor class identifier = &quot;MSFT 5.0&quot;'/>"
+            + "<field show='Option: (t=12,l=3) Host Name = &quot;pc1&quot;'/>"
+            + "<field show='Option: (t=55,l=4) Parameter Request List'/>"
+            + "<field show='Option: (t=61,l=7) Client identifier'/>"
+            + "<field show='Option: (t=81,l=6) Client Fully Qualified Domain Name'><field name='bootp.fqdn.name' show='pc1'/></field>"
+            + "<field show='Option: (t=50,l=4) Requested IP Address = 10.0.0.5'/>"
+            + "<field show='Option: (t=54,l=4) DHCP Server Identifier = 10.0.0.9'/>"
+            + "<field show='Option: (t=57,l=2) Maximum DHCP Message Size = 1500'/>"
+            + "</proto></packet></pdml>";
+
+        /// <summary>
+        /// Puts an ipconfig first on PATH that appends its switch to the file returned, for the
+        /// action.
+        /// </summary>
+        static string RecordIpconfig(System.Action action)
+        {
+            string dir = TestData.NewDir();
+            string log = Path.Combine(dir, "ipconfig.log");
+            File.WriteAllText(Path.Combine(dir, "ipconfig"), "#!/bin/sh\necho \"$1\" >> '" + log + "'\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(dir, "ipconfig")).WaitForExit();
+            string path = System.Environment.GetEnvironmentVariable("PATH");
+            System.Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("PATH", path);
+            }
+            return log;
+        }
+
         static string Value(XmlElement xml, string path)
         {
             XmlNode node = xml.SelectSingleNode(path);
@@ -81,6 +131,33 @@ namespace Security.Tests
             Assert.Equal("pc1.corp.com", res.ResultsHash[81]);
             Assert.Equal("[00000002] Wired Adapter", Value(res.XmlRepresentation, "Data[Item='Prefered Interface']/Value"));
             Assert.True(File.Exists(res.ResultsFilesList[0].FilePath.Replace('\\', '/')));
+
+            dir = TestData.Machine(TestData.Adapters(true), null, LongCapture);
+            res = (FileAndHashScanResults)new NetworkInfo().RunScan(dir);
+            Assert.Equal("pc1.corp.com", res.ResultsHash[81]);
+            Assert.Equal("10.0.0.1", res.ResultsHash[54]);
+        }
+
+        [Fact]
+        public void NetworkScanRenewsTheReleasedLeasesWhenTheCaptureFailsOrIsCancelled()
+        {
+            string dir = TestData.Machine(TestData.Adapters(true));
+            // No adapter has a recording, so every capture ends at once.
+            string log = RecordIpconfig(() => new NetworkInfo().RunScan(dir));
+            Assert.Equal("/renew\n", File.ReadAllText(log));
+
+            dir = TestData.Machine(TestData.Adapters(true), null, Capture);
+            log = RecordIpconfig(() =>
+            {
+                NetworkInfo scan = new NetworkInfo();
+                scan.BeginRunScan(dir);
+                TestData.PumpUntil(() => File.Exists(Path.Combine(dir, "DHCP_0.pcap")));
+                // The leases are released now, and the scan waits a second for the captures.
+                Thread.Sleep(300);
+                scan.CancelScan();
+            });
+            TestData.PumpUntil(() => File.Exists(log));
+            Assert.Equal("/renew\n", File.ReadAllText(log));
         }
 
         [Fact]

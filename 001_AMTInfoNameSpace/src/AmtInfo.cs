@@ -242,6 +242,7 @@ namespace AMTInfoNameSpace
                                 result.ResultsHash.Add("HostName", m.Groups["fqdn"]);
                             }
                         }
+                        hostsStreamReader.Close();
                     }
                 }
                 catch

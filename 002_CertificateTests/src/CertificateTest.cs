@@ -400,14 +400,15 @@ Further Notes:
                 ResultsDetail.AppendLine("      Error: Extension is critical, which is invalid.");
                 return false;
             }
-            // The multi-line formatted extension text is scanned for "URL=" entries. Only those
-            // are probed; other access methods, such as directory names, are ignored.
+            // The multi-line formatted extension text is scanned for "URL=" entries. Only HTTP
+            // ones are probed; other access methods, such as directory names and ldap URLs, are
+            // ignored.
             string raw = ext.Format(true);
             string[] lines = raw.Split(new char[]{'\n'});
             foreach (string line in lines)
             {
                 string t = line.Trim();
-                if (t.StartsWith("URL="))
+                if (t.StartsWith("URL=http", StringComparison.OrdinalIgnoreCase))
                 {
                     t = t.Substring(4);
                     ResultsDetail.AppendLine("      Trying to access URL:" + t);

@@ -118,7 +118,7 @@ namespace NetworkInfoNameSpace
                             // has no match.
                             if (ipTrees.Count == 0)
                             {
-                                Match IPregmatch = Regex.Match(((XmlElement)optionNode).GetAttribute("show"), @"Domain Name Server = (?<ip>(\d{1,3}\.){3}\d{1,3})");
+                                Match IPregmatch = Regex.Match(((XmlElement)optionNode).GetAttribute("show"), @"Server = (?<ip>(\d{1,3}\.){3}\d{1,3})");
 
                                 optionValue = IPregmatch.Groups["ip"].Value;
                             }

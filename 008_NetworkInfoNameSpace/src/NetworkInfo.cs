@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Text;
 using System.IO;
@@ -304,6 +305,9 @@ namespace NetworkInfoNameSpace
                         // running, so the release traffic is captured too; the single renew below
                         // restores them all.
                         i.InvokeMethod(new ManagementOperationObserver(), "ReleaseDHCPLease", null);
+                        // Raised as soon as a lease is released, so a cancel or finalizer from
+                        // here on renews it.
+                        ReleaseCalled = true;
 
                     }
                     catch
@@ -320,6 +324,22 @@ namespace NetworkInfoNameSpace
                 {
                     result.Status = ScanStatus.ScanError;
                     result.ErrorMessage = "Check if Wireshark is properly installed";
+                    // The leases released above are renewed here too, though no capture is read.
+                    try
+                    {
+                        if (ReleaseCalled)
+                        {
+                            ProcessStartInfo ps = new ProcessStartInfo("ipconfig");
+                            ps.CreateNoWindow = true;
+                            ps.UseShellExecute = false;
+                            ps.Arguments = "/renew";
+                            Process.Start(ps).WaitForExit(50000);
+                            ReleaseCalled = false;
+                        }
+                    }
+                    catch
+                    {
+                    }
                 }
                 else
                 {
@@ -376,6 +396,8 @@ namespace NetworkInfoNameSpace
                             // XML.
                             sb.Append(line);
                         }
+                        replaceOutput.WaitForExit();
+                        replaceOutput.Dispose();
                         sm.Flush();
                         ms.Seek(0, SeekOrigin.Begin);
 
@@ -397,7 +419,8 @@ namespace NetworkInfoNameSpace
                 //the item with smaller option order when it was sent in dhcp packets
                 result.ResultsHash = new Hashtable();
                 //first dictionary insert will be ignored (=preserved)
-                options.Sort(delegate(DhcpOption a, DhcpOption b) { return (a.number - b.number);});
+                // OrderBy is a stable sort, so options of one number keep the order they were seen in.
+                options = options.OrderBy(o => o.number).ToList();
                 foreach (DhcpOption o in options)
                 {
                     if (!result.ResultsHash.ContainsKey(o.number))
@@ -551,6 +574,7 @@ namespace NetworkInfoNameSpace
                     string keyString = @"SYSTEM\CurrentControlSet\Control\Network\{4D36E972-E325-11CE-BFC1-08002BE10318}\" + Device + @"\Connection";
                     RegistryKey reg_key = local_machine.OpenSubKey(keyString.ToUpper());
                     int reg_value = (int)reg_key.GetValue("MediaSubType".ToUpper());
+                    reg_key.Close();
 
                     if (reg_value == 1)
                     {
