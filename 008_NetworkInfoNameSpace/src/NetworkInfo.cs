@@ -419,7 +419,8 @@ namespace NetworkInfoNameSpace
                 //the item with smaller option order when it was sent in dhcp packets
                 result.ResultsHash = new Hashtable();
                 //first dictionary insert will be ignored (=preserved)
-                // OrderBy is a stable sort, so options of one number keep the order they were seen in.
+                // OrderBy is a stable sort, so options of one number keep the order they were
+                // seen in.
                 options = options.OrderBy(o => o.number).ToList();
                 foreach (DhcpOption o in options)
                 {
