@@ -86,8 +86,8 @@ namespace AMTInfoNameSpace
             result = new HashScanResults();
             result.ScanName = Name;
 
-            // Appended so a path can be joined to a file name later. Note that OutputPath is not
-            // otherwise read in the code shown.
+            // Appended so a path can be joined to a file name later. OutputPath is not otherwise
+            // read.
             if (!OutputPath.EndsWith("\\"))
                 OutputPath += "\\";
 
@@ -150,8 +150,8 @@ namespace AMTInfoNameSpace
                         // Removed so the status command is not invoked a second time in the loop
                         // below.
                         CommandsList.Remove(stat);
-                        Hashtable parsedResult2 = this.InvokeSingleCommand(stat, result, mainXml);
-                        if (parsedResult2 == null)
+                        Hashtable statusResult = this.InvokeSingleCommand(stat, result, mainXml);
+                        if (statusResult == null)
                         {
                             DiagToolXmlHelper.AddData(mainXml, "NOTE:", "AMT or Heci Driver disabled or not working");
                             // Clearing the list skips every other command when the status command
@@ -594,7 +594,7 @@ namespace AMTInfoNameSpace
                     // Type 131 is the vendor version structure, and type 130 is the AMT structure.
                     // For each type, the first table that validates is the one used.
                     if (buffertmp[0] == 131)
-                        versionTableFound = versionTableFound || verifytable(buffertmp, ref MeCapStruct);
+                        versionTableFound = versionTableFound || VerifyVersionTable(buffertmp, ref MeCapStruct);
                     if (buffertmp[0] == 130)
                         amtTableFound = amtTableFound || VerifyAmtTable(buffertmp, ref amtEnabled);
                     if (startIndex == 0)
@@ -630,8 +630,7 @@ namespace AMTInfoNameSpace
         /// </summary>
         private int GetNextTable(byte[] buffer, int ind, ref byte[] outbuff)
         {
-            int type = (int)buffer[ind];
-            int length = (int)buffer[ind + 1];
+            int length = buffer[ind + 1];
             int index = ind + length;
             int added = 0;
             while (true)
@@ -658,7 +657,7 @@ namespace AMTInfoNameSpace
         /// Accepted only when the structure has exactly 66 bytes and the 'vPro' tag is at offset
         /// 56. The capability fields start at offset 24.
         /// </summary>
-        private bool verifytable(byte[] table, ref MeCapabilities Cap)
+        private bool VerifyVersionTable(byte[] table, ref MeCapabilities Cap)
         {
             if (table.Length != 66)
                 return false;

@@ -81,19 +81,16 @@ namespace AMTInfoNameSpace
 
         public static int Init()
         {
-            UInt32 stat = HeciCommandInit();
-            return (int)stat;
+            return (int)HeciCommandInit();
         }
         public static int DeInit()
         {
-            UInt32 stat = HeciCommandDeInit();
-            return (int)stat;
+            return (int)HeciCommandDeInit();
         }
 
         public static int GetNumOfAvailableCommands()
         {
-            UInt32 outp = HeciCommandGetNumOfSupportedCommands();
-            return (int)outp;
+            return (int)HeciCommandGetNumOfSupportedCommands();
         }
 
         /// <summary>
@@ -109,14 +106,14 @@ namespace AMTInfoNameSpace
             UInt32[] comm = new UInt32[maxSize];
             UInt32[] attrib = new UInt32[maxSize];
 
-            UInt32 status = HeciCommandGetAllCommands(comm, attrib, maxSize);
+            HeciCommandGetAllCommands(comm, attrib, maxSize);
 
             for (int i = 0; i < maxSize; i++)
             {
                 retCommands[i].id = (int)comm[i];
                 // Raw attribute values map in order, where 0 is EmptyGet, 1 is GeneralGet and 2 is
                 // Set.
-                retCommands[i].attrib = (HeciCommandAttrib)(int)attrib[i];
+                retCommands[i].attrib = (HeciCommandAttrib)attrib[i];
             }
 
             return retCommands;
@@ -127,7 +124,7 @@ namespace AMTInfoNameSpace
             // The capacity is passed as the buffer size. Any return code is discarded, and only
             // the text that was written is returned.
             StringBuilder SB = new StringBuilder("", 4000);
-            UInt32 res = HeciCommandGetCommandName((uint)id, SB, (uint)SB.Capacity);
+            HeciCommandGetCommandName((uint)id, SB, (uint)SB.Capacity);
             return SB.ToString();
         }
 
@@ -138,14 +135,14 @@ namespace AMTInfoNameSpace
         public static string Invoke(int id)
         {
             StringBuilder SB = new StringBuilder("", 4000);
-            UInt32 res = HeciCommandInvoke((uint)id, SB, (uint)SB.Capacity);
+            HeciCommandInvoke((uint)id, SB, (uint)SB.Capacity);
             return SB.ToString();
         }
 
         public static string InvokeParam(int id, byte[] paramBuf)
         {
             StringBuilder SB = new StringBuilder("", 4000);
-            UInt32 res = HeciCommandInvokeParam((uint)id, SB, (uint)SB.Capacity, paramBuf, (uint)paramBuf.Length);
+            HeciCommandInvokeParam((uint)id, SB, (uint)SB.Capacity, paramBuf, (uint)paramBuf.Length);
             return SB.ToString();
         }
 
