@@ -334,15 +334,15 @@ Further Notes:
                 if (c == CertColl[CertCount - 1] && CertCount != 1)
                     break;
                 ResultsDetail.Append("   Checking AIA and CDP for certificate \"" + c.GetNameInfo(X509NameType.SimpleName, false) + "\"\r\n");
-                X509Extension ldap = null, ocsp = null;
+                X509Extension cdp = null, aia = null;
                 foreach (X509Extension ext in c.Extensions)
                 {
                     if (ext.Oid.Value == "2.5.29.31")
-                        ldap = ext;
+                        cdp = ext;
                     if (ext.Oid.Value == "1.3.6.1.5.5.7.1.1")
-                        ocsp = ext;
+                        aia = ext;
                 }
-                if (ldap == null)
+                if (cdp == null)
                 {
                     ResultsDetail.Append("   Warning: CDP extension not found among certificate extensions.\r\n");
                     // This assigns rather than adds, so it replaces whatever this method had
@@ -350,15 +350,15 @@ Further Notes:
                     result = DiagToolTestResult.PassedWithWarning;
                 }
                 else
-                    if (!this.GetAccessibility(ldap))
+                    if (!this.GetAccessibility(cdp))
                         result += DiagToolTestResult.PassedWithWarning;
-                if (ocsp == null)
+                if (aia == null)
                 {
                     ResultsDetail.Append("   Warning: AIA extension not found among certificate extensions.\r\n");
                     result += DiagToolTestResult.PassedWithWarning;
                 }
                 else
-                    if (!this.GetAccessibility(ocsp))
+                    if (!this.GetAccessibility(aia))
                         result += DiagToolTestResult.PassedWithWarning;
 
             }
@@ -524,10 +524,10 @@ If there is more than one or zero such certificates in store, the tests returns 
             ResultsDetail = new StringBuilder();
             // This uses the personal store of the current user, which is the default location for
             // this constructor.
-            X509Store lm = new X509Store(StoreName.My);
-            lm.Open(OpenFlags.ReadOnly);
+            X509Store personalStore = new X509Store(StoreName.My);
+            personalStore.Open(OpenFlags.ReadOnly);
             int count = 0;
-              foreach (X509Certificate2 cert in lm.Certificates)
+              foreach (X509Certificate2 cert in personalStore.Certificates)
             {
                 if (this.IsAmtProvCert(cert))
                     count++;
