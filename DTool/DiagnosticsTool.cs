@@ -112,9 +112,9 @@ namespace DTool {
         public void LogScanResult(DiagToolScanResults res) {
             try {
                 XmlElement xRoot = xmlDoc.DocumentElement;
-                XmlNode xSummery = xRoot.SelectSingleNode("//Category[@name='Summary']");
+                XmlNode xSummary = xRoot.SelectSingleNode("//Category[@name='Summary']");
                 // Without a Summary category nothing is recorded and no event is logged.
-                if(xSummery == null) return;
+                if(xSummary == null) return;
                 XmlNode xNext = xmlDoc.CreateElement("Data");
                 xNext.InnerXml = "<Name/><Type/><Result/><Details/>";
                 xNext.ChildNodes[0].InnerText = res.ScanName;
@@ -128,7 +128,7 @@ namespace DTool {
                         err = res.ErrorMessage;
                     xNext.ChildNodes[3].InnerText = err;
                 }
-                xSummery.AppendChild(xNext);
+                xSummary.AppendChild(xNext);
                 // Only successful scans with XML get a detailed entry; failed scans appear in the
                 // summary only.
                 if (res.XmlRepresentation != null && res.Status == ScanStatus.OK) {
@@ -142,7 +142,7 @@ namespace DTool {
                     }
                     // ImportNode copies the scan's node into this document; appending a node owned
                     // by another document would throw.
-                    XmlNode xScan = xmlDoc.ImportNode(res.XmlRepresentation, true); ;
+                    XmlNode xScan = xmlDoc.ImportNode(res.XmlRepresentation, true);
                     xScans.AppendChild(xScan);
                     LogEvent("Adding Scan results to log", true, "Added results of scan \"" + res.ScanName + "\"", null);
                 }
@@ -163,12 +163,12 @@ namespace DTool {
                 else
                     testRes = test.ResultsOfLastRun;
                 XmlElement xRoot = xmlDoc.DocumentElement;
-                XmlNode xSummery = xRoot.SelectSingleNode("//Category[@name='Summary']");
-                if(xSummery == null) return;
+                XmlNode xSummary = xRoot.SelectSingleNode("//Category[@name='Summary']");
+                if(xSummary == null) return;
 
                 // A test that is logged again replaces its earlier summary row, so each test name
                 // is counted once in CloseLog. Scan rows are not replaced the same way.
-                XmlNode xExistingSummary = xSummery.SelectSingleNode("./Data[Name='" + test.Name + "']");
+                XmlNode xExistingSummary = xSummary.SelectSingleNode("./Data[Name='" + test.Name + "']");
                 if(xExistingSummary != null) {
                     xExistingSummary.ParentNode.RemoveChild(xExistingSummary);
                 }
@@ -186,7 +186,7 @@ namespace DTool {
                     xNext.ChildNodes[2].InnerText = state.ToString();
                 else
                     xNext.ChildNodes[2].InnerText = testRes.TestResult.ToString();
-                xSummery.AppendChild(xNext);
+                xSummary.AppendChild(xNext);
                 XmlNode xTests = xRoot.SelectSingleNode("/MsInfo/Category/Category[@name='Tests']");
                 // As with scans, only a category directly under Tests is replaced.
                 XmlNode xOldTest = xTests.SelectSingleNode("./Category[@name='" + test.Name + "']");
@@ -320,13 +320,13 @@ namespace DTool {
         private List<object> LoadPlugins(Type type) {
             string pluginPath;
             if (System.Diagnostics.Debugger.IsAttached) {
-                string test = "External_Tools";
+                string toolsFolder = "External_Tools";
                 // Under a debugger, plug-ins come from the Outputs folder beneath the first
                 // "External_Tools" folder in the startup path. If that name is absent, IndexOf
                 // returns -1 and Substring yields the first "External_Tools".Length characters of
                 // the path instead.
-                string Path = Application.StartupPath.Substring(0, Application.StartupPath.IndexOf(test) + test.Length + 1);
-                pluginPath = Path + "DiagTool\\Outputs\\";
+                string toolsPath = Application.StartupPath.Substring(0, Application.StartupPath.IndexOf(toolsFolder) + toolsFolder.Length + 1);
+                pluginPath = toolsPath + "DiagTool\\Outputs\\";
             } else {
                 pluginPath = Application.StartupPath;
             }
@@ -341,17 +341,17 @@ namespace DTool {
                 try {
                     Assembly DLL = Assembly.LoadFrom(path);
                     if(DLL != null) {
-                        Type[] dat = DLL.GetTypes();
-                        foreach(Type dthis in dat) {// go through each type to check if the interface is implemented somewhere
+                        Type[] types = DLL.GetTypes();
+                        foreach(Type dllType in types) {// go through each type to check if the interface is implemented somewhere
                             // Matching is by interface full name, so a type implementing any
                             // same-named interface qualifies. Types without a public parameterless
                             // constructor throw, and the catch drops the rest of that assembly.
-                            if(dthis.GetInterface(type.FullName) != null) {
+                            if(dllType.GetInterface(type.FullName) != null) {
                                 
                                 // Each load creates new instances, so the three lists hold
                                 // separate objects even when one type implements several plug-in
                                 // interfaces.
-                                object plugin = Activator.CreateInstance(dthis);
+                                object plugin = Activator.CreateInstance(dllType);
                                 plugins.Add(plugin );
                             }
                         }
@@ -386,8 +386,8 @@ namespace DTool {
             list = new List<T>();
             if(OtherList == null)
                 return;
-            foreach(object baba in OtherList) {
-                T other = baba as T;
+            foreach(object item in OtherList) {
+                T other = item as T;
                 if(other == null)
                     throw new Exception("Invalid Attempt to set Plugin List");
                 list.Add(other);
@@ -397,7 +397,7 @@ namespace DTool {
         #region IEnumerable Members
 
         public IEnumerator GetEnumerator() {
-            return (IEnumerator)list.GetEnumerator();
+            return list.GetEnumerator();
         }
 
         #endregion
@@ -435,14 +435,14 @@ namespace DTool {
 
         public PluginList<T> Find(Func<T, bool> Criteria) {
             PluginList<T> ans = null;
-            List<object> glist = new List<object>();
+            List<object> matches = new List<object>();
             foreach(T item in list) {
                 if(Criteria.Invoke(item))
-                    glist.Add(item);
+                    matches.Add(item);
             }
             // No matches give null, not an empty list, so callers must check the result.
-            if(glist.Count > 0)
-                ans = new PluginList<T>(glist);
+            if(matches.Count > 0)
+                ans = new PluginList<T>(matches);
             return ans;
         }
 
@@ -473,20 +473,20 @@ namespace DTool {
             }
             if (System.Diagnostics.Debugger.IsAttached)
             {
-                string test = "External_Tools";
-                string Path = Application.StartupPath.Substring(0, Application.StartupPath.IndexOf(test) + test.Length + 1);
+                string toolsFolder = "External_Tools";
+                string toolsPath = Application.StartupPath.Substring(0, Application.StartupPath.IndexOf(toolsFolder) + toolsFolder.Length + 1);
                 // Under a debugger any supplied root is ignored in favour of the development
                 // output folder.
-                root = Path + "DiagTool\\Outputs\\";
+                root = toolsPath + "DiagTool\\Outputs\\";
             }
 
-            if (!root.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString())) {
-                root += System.IO.Path.DirectorySeparatorChar;
+            if (!root.EndsWith(Path.DirectorySeparatorChar.ToString())) {
+                root += Path.DirectorySeparatorChar;
             }
-            path = root + date + System.IO.Path.DirectorySeparatorChar;
+            path = root + date + Path.DirectorySeparatorChar;
             int i = 0;
             while (Directory.Exists(path)) {
-                path = root + date + "_v" + i + System.IO.Path.DirectorySeparatorChar;
+                path = root + date + "_v" + i + Path.DirectorySeparatorChar;
                 i++;
                 if (i == 20) {
                     throw new Exception("Unable to run scan");
