@@ -34,12 +34,10 @@ namespace DiagToolGui
         {
             // Starts at the worst rank so the first qualifying adapter replaces it only if it
             // ranks strictly better.
-            AdapterType gadapterType = AdapterType.WirelessWithoutIp;
+            AdapterType guessedAdapterType = AdapterType.WirelessWithoutIp;
             List<string> interfaceNames = new List<string>();
 
-            ManagementClass mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
             ManagementClass classSetting = new ManagementClass("Win32_NetworkAdapterSetting");
-            ManagementClass classAdapter = new ManagementClass("Win32_NetworkAdapter");
 
             ManagementObjectCollection settingGroup = classSetting.GetInstances();
             
@@ -118,9 +116,9 @@ namespace DiagToolGui
                     }
 
                     AdapterType adapterTypeCandidate = AdapterType.WirelessWithoutIp;
-                    if (hasIP && isWired != false)
+                    if (hasIP && isWired)
                         adapterTypeCandidate = AdapterType.WiredWithValidIp;
-                    else if (!hasIP && isWired != false)
+                    else if (!hasIP && isWired)
                         adapterTypeCandidate = AdapterType.WiredWithoutIp;
                     else if (hasIP && !isWired)
                         adapterTypeCandidate = AdapterType.WirelessWithValidIp;
@@ -129,9 +127,9 @@ namespace DiagToolGui
 
                     // A strict comparison means that among equally ranked adapters the first one
                     // found wins. For example, with ranks 3, 0, 0 the index becomes 1.
-                    if (gadapterType > adapterTypeCandidate)
+                    if (guessedAdapterType > adapterTypeCandidate)
                     {
-                        gadapterType = adapterTypeCandidate;
+                        guessedAdapterType = adapterTypeCandidate;
                         // The count is read before the add, so it equals the index that this
                         // caption is about to take.
                         GuessedInterface = interfaceNames.Count;

@@ -243,15 +243,15 @@ namespace DiagToolGui {
 
             if (scans.Count > 0) {
                 SingleScanPanel ssp = scans[0];
-                int High = (ssp.QMarkBox.Location.X + 20) - 10;
+                int DottedLineX = (ssp.QMarkBox.Location.X + 20) - 10;
                 // Spans all panels less the trailing gap. For example, 3 panels of 50 px give 210,
                 // and the line is 190 px tall.
-                int Height = scans.Count * (ssp.Height + 20);
-                FirstDottedLine.Location = new Point (High, ScansLabel.Location.Y + ScansLabel.Height + 25);
-                FirstDottedLine.Height = Height - 20;
+                int PanelsHeight = scans.Count * (ssp.Height + 20);
+                FirstDottedLine.Location = new Point (DottedLineX, ScansLabel.Location.Y + ScansLabel.Height + 25);
+                FirstDottedLine.Height = PanelsHeight - 20;
                 FirstDottedLine.SizeMode = PictureBoxSizeMode.StretchImage;
-                SecondDottedLine.Location = new Point (High + 36, ScansLabel.Location.Y + ScansLabel.Height + 25);
-                SecondDottedLine.Height = Height - 20;
+                SecondDottedLine.Location = new Point (DottedLineX + 36, ScansLabel.Location.Y + ScansLabel.Height + 25);
+                SecondDottedLine.Height = PanelsHeight - 20;
                 SecondDottedLine.SizeMode = PictureBoxSizeMode.StretchImage;
             } else {
                 FirstDottedLine.Visible = false;

@@ -330,10 +330,10 @@ namespace DiagToolGui {
             this.TPanel.AutoScroll = true;
             // Panels stack 25 px below the title with 20 px gaps; with a 19 px label at y 22 and
             // 30 px panels, they sit at y 66, 116, 166.
-            var ty = this.TitleLabel.Location.Y + this.TitleLabel.Height + 25;
+            var panelY = this.TitleLabel.Location.Y + this.TitleLabel.Height + 25;
             foreach (SingleTestPanel stp in this.Tests) {
-                stp.Location = new Point(20, ty);
-                ty += stp.Size.Height + 20;
+                stp.Location = new Point(20, panelY);
+                panelY += stp.Size.Height + 20;
                 stp.Width = Math.Max(this.TestPanels.Width - 20, stp.Width);
                 stp.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             }
@@ -341,14 +341,14 @@ namespace DiagToolGui {
                 // Both dotted lines take their x from the first panel and their height from its
                 // Height, so this assumes every panel is the same height.
                 var x = this.Tests[0].QMarkBox.Location.X + 20 - 10;
-                // For 3 panels of 30 px: dyl = 3 * 50 = 150, and each line is 130 px long, ending
-                // at the bottom of the last panel.
-                var dyl = this.Tests.Count * (this.Tests[0].Height + 20);
+                // For 3 panels of 30 px: panelsHeight = 3 * 50 = 150, and each line is 130 px
+                // long, ending at the bottom of the last panel.
+                var panelsHeight = this.Tests.Count * (this.Tests[0].Height + 20);
                 this.FirstDottedLine.Location = new Point(x, this.TitleLabel.Location.Y + this.TitleLabel.Height + 25);
-                this.FirstDottedLine.Height = dyl - 20;
+                this.FirstDottedLine.Height = panelsHeight - 20;
                 this.FirstDottedLine.SizeMode = PictureBoxSizeMode.StretchImage;
                 this.SecondDottedLine.Location = new Point(x + 36, this.TitleLabel.Location.Y + this.TitleLabel.Height + 25);
-                this.SecondDottedLine.Height = dyl - 20;
+                this.SecondDottedLine.Height = panelsHeight - 20;
                 this.SecondDottedLine.SizeMode = PictureBoxSizeMode.StretchImage;
             } else {
                 this.FirstDottedLine.Visible = false;
