@@ -125,10 +125,10 @@ namespace MinorTests
                     // Any child element other than Option rejects the whole input.
                     if (child.Name != "Option")
                         return false;
-                    string s1 = child.GetAttribute("Number");
+                    string number = child.GetAttribute("Number");
                     int code;
-                    bool b = int.TryParse(s1, out code);
-                    if (!b)
+                    bool parsed = int.TryParse(number, out code);
+                    if (!parsed)
                        return false;
                     // Hashtable.Add throws on a repeated option number, and the catch below turns
                     // that into a failed parse.
@@ -157,8 +157,8 @@ namespace MinorTests
                 foreach (object key in OptionsList.Keys)
                 {
                     int code; 
-                    bool b = int.TryParse(key.ToString(), out code);
-                    if (b)
+                    bool parsed = int.TryParse(key.ToString(), out code);
+                    if (parsed)
                         DiagToolXmlHelper.AddData(TestParms, "Option " + code, OptionsList[key].ToString());
                 }
                 LastArgCheckMessage = null;
