@@ -48,7 +48,7 @@ namespace NetworkInfoNameSpace
         List<Process> WiresharkProcesses;
         Hashtable ParametersTable;
         bool CancelCalled;
-        ScanCompletedDelegate d;
+        ScanCompletedDelegate ScanCompletedHandlers;
 
         Thread Worker;
 
@@ -113,12 +113,12 @@ namespace NetworkInfoNameSpace
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.d += value;
+                this.ScanCompletedHandlers += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.d -= value;
+                this.ScanCompletedHandlers -= value;
             }
         }
 
@@ -138,8 +138,8 @@ namespace NetworkInfoNameSpace
                 // Both key and value names are upper-cased; registry lookups ignore case.
                 // TSharkPath stays null when the key or value is missing, which RunWiresharkScan
                 // reports as not installed.
-                RegistryKey wiresharRegKey = local_machine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\wireshark.exe".ToUpper());
-                string WiresharkInstallDir = (string)wiresharRegKey.GetValue("Path".ToUpper());
+                RegistryKey wiresharkRegKey = local_machine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\wireshark.exe".ToUpper());
+                string WiresharkInstallDir = (string)wiresharkRegKey.GetValue("Path".ToUpper());
                 if (WiresharkInstallDir == null)
                 {
                     return;
@@ -351,7 +351,7 @@ namespace NetworkInfoNameSpace
                         // Raised before the renew so that a cancel or finalizer running in between
                         // still renews the leases that were released above.
                         ReleaseCalled = true;
-                        ps.Arguments = ("/renew");
+                        ps.Arguments = "/renew";
                         Process renew = Process.Start(ps);
 
                         // Waits at most 50 seconds; capture processes are killed right after, so
@@ -364,42 +364,35 @@ namespace NetworkInfoNameSpace
 
                     }
                     KillWSProcesses();
-                    string FaceCaption = Interfaces[0]["Caption"] as string;
+                    string preferredCaption = Interfaces[0]["Caption"] as string;
           
                     // Throws when the preferred adapter's capture failed to start, because it was
                     // never added to the dictionary; that exception is outside the try below.
-                    string wsCaptureSaveFile = FileFromCaption[FaceCaption].FilePath;
+                    string wsCaptureSaveFile = FileFromCaption[preferredCaption].FilePath;
 
                     
                     try
                     {
-                        Process replaceOutput = new Process();
-                        replaceOutput.StartInfo.FileName = TSharkPath + "tshark.exe";
-                        replaceOutput.StartInfo.RedirectStandardOutput = true;
-                        replaceOutput.StartInfo.UseShellExecute = false;
-                        replaceOutput.StartInfo.CreateNoWindow = true;
+                        Process readCapture = new Process();
+                        readCapture.StartInfo.FileName = TSharkPath + "tshark.exe";
+                        readCapture.StartInfo.RedirectStandardOutput = true;
+                        readCapture.StartInfo.UseShellExecute = false;
+                        readCapture.StartInfo.CreateNoWindow = true;
                         // Turns the first capture back into PDML, the XML dissection format
                         // DHCPParser reads.
-                        replaceOutput.StartInfo.Arguments = "-r " + "\"" + wsCaptureSaveFile + "\"" + @" -V -T pdml";
-                        replaceOutput.Start();
+                        readCapture.StartInfo.Arguments = "-r " + "\"" + wsCaptureSaveFile + "\"" + @" -V -T pdml";
+                        readCapture.Start();
 
-                        MemoryStream ms = new MemoryStream();
                         StringBuilder sb = new StringBuilder();
-                        StreamReader sr = replaceOutput.StandardOutput;
-                        //unix new line char is not the same as windows
-                        StreamWriter sm = new StreamWriter(ms);
-                        while (!replaceOutput.StandardOutput.EndOfStream)
+                        while (!readCapture.StandardOutput.EndOfStream)
                         {
-                            string line = replaceOutput.StandardOutput.ReadLine();
-                            sm.WriteLine(line);
+                            string line = readCapture.StandardOutput.ReadLine();
                             // Lines are joined without separators, which is enough since PDML is
                             // XML.
                             sb.Append(line);
                         }
-                        replaceOutput.WaitForExit();
-                        replaceOutput.Dispose();
-                        sm.Flush();
-                        ms.Seek(0, SeekOrigin.Begin);
+                        readCapture.WaitForExit();
+                        readCapture.Dispose();
 
                         var parser = new DHCPParser();
                         options = parser.parse(sb.ToString());
@@ -505,9 +498,9 @@ namespace NetworkInfoNameSpace
             {
                 DiagToolScanResults results = this.RunScan(OutputPath);
                 // Results of a cancelled scan are not delivered to subscribers.
-                if (this.d != null && !CancelCalled)
+                if (this.ScanCompletedHandlers != null && !CancelCalled)
                 {
-                    this.d(results);
+                    this.ScanCompletedHandlers(results);
                 }
             });
             Worker.IsBackground = true;
@@ -524,39 +517,37 @@ namespace NetworkInfoNameSpace
         /// </summary>
         private List<ManagementObject> FindNetworkInterfaces()
         {
-            List<ManagementObject> curr_set;
-            List<ManagementObject> real_list;
-            Boolean validNetworkAdapter = false;
-            Boolean validIPadapter = false;
-            ManagementClass ccc = new ManagementClass(@"Win32_NetworkAdapterConfiguration");
-            ManagementClass Win32_NetCollection = new ManagementClass(@"Win32_NetworkAdapterSetting");
-            ManagementClass mc = new ManagementClass(@"Win32_NetworkAdapter");
-            ManagementObjectCollection ObjectCollection2 = Win32_NetCollection.GetInstances();
-            curr_set = new List<ManagementObject>();
-            real_list = new List<ManagementObject>();
+            List<ManagementObject> adaptersWithoutIp;
+            List<ManagementObject> adaptersWithIp;
+            Boolean isWired = false;
+            Boolean hasIp = false;
+            ManagementClass settingClass = new ManagementClass(@"Win32_NetworkAdapterSetting");
+            ManagementObjectCollection settings = settingClass.GetInstances();
+            adaptersWithoutIp = new List<ManagementObject>();
+            adaptersWithIp = new List<ManagementObject>();
 
-            string Device = null;
-            foreach (ManagementObject o in ObjectCollection2)
+            string settingId = null;
+            foreach (ManagementObject o in settings)
             {
                 string element = (string)o["Element"];
-                ManagementObject adapterSettings = new ManagementObject(new ManagementPath(element));
+                ManagementObject adapter = new ManagementObject(new ManagementPath(element));
                 string setting = (string)o["Setting"];
                 ManagementObject adapterConfig = new ManagementObject(new ManagementPath(setting));
 
-                PropertyData pdtype = adapterSettings.Properties["AdapterTypeId"];
+                PropertyData pdtype = adapter.Properties["AdapterTypeId"];
                 // Adapters without an AdapterTypeId, with IP disabled or without DHCP are skipped,
                 // since a release and renew would do nothing on them.
                 if (pdtype == null || pdtype.Value == null || !Convert.ToBoolean(adapterConfig["ipEnabled"]) ||
                     !Convert.ToBoolean(adapterConfig["DHCPEnabled"])) continue;
 
-                validNetworkAdapter = false;
-                validIPadapter = false;
+                isWired = false;
+                hasIp = false;
                 
                 string caption = adapterConfig["Caption"] as string;
                 string[] IPAddresses = adapterConfig["IPAddress"] as string[];
                 if (IPAddresses == null || IPAddresses.Length == 0)
                 {
-                    validIPadapter = false;
+                    hasIp = false;
                 }
                 else
                 {
@@ -564,47 +555,47 @@ namespace NetworkInfoNameSpace
                     {
                         if (IpAddr != @"0.0.0.0")
                         {
-                            validIPadapter = true;
+                            hasIp = true;
                         }
                     }
                 }
-                Device = adapterConfig["SettingId"] as string;
+                settingId = adapterConfig["SettingId"] as string;
                 try
                 {
                     RegistryKey local_machine = Registry.LocalMachine;
-                    string keyString = @"SYSTEM\CurrentControlSet\Control\Network\{4D36E972-E325-11CE-BFC1-08002BE10318}\" + Device + @"\Connection";
+                    string keyString = @"SYSTEM\CurrentControlSet\Control\Network\{4D36E972-E325-11CE-BFC1-08002BE10318}\" + settingId + @"\Connection";
                     RegistryKey reg_key = local_machine.OpenSubKey(keyString.ToUpper());
                     int reg_value = (int)reg_key.GetValue("MediaSubType".ToUpper());
                     reg_key.Close();
 
                     if (reg_value == 1)
                     {
-                        validNetworkAdapter = true;
+                        isWired = true;
 
                     }
                 }
                 catch
                 {
-                    validNetworkAdapter = false;
-                    validIPadapter = false;
+                    isWired = false;
+                    hasIp = false;
                 }
                 List<ManagementObject> chosenList;
-                if (validIPadapter)
+                if (hasIp)
                 {
-                    chosenList = real_list;
+                    chosenList = adaptersWithIp;
                 }
                 else
                 {
-                    chosenList = curr_set;
+                    chosenList = adaptersWithoutIp;
                 }
                 // Inserting at 0 puts the most recently found adapter of this kind first, so among
                 // several the last one enumerated wins the first place.
-                int index = validNetworkAdapter ? 0 : chosenList.Count;
+                int index = isWired ? 0 : chosenList.Count;
                 
                     chosenList.Insert(index, adapterConfig);
             }//for every possible adapter in the machine
-            real_list.AddRange(curr_set);
-            return real_list;
+            adaptersWithIp.AddRange(adaptersWithoutIp);
+            return adaptersWithIp;
         }
 
 
