@@ -150,17 +150,17 @@ namespace ProvWiz
         /// <returns>true if parameters are legal, otherwise false</returns>
         public bool CheckParameters(StreamWriter OutputStream)
         {
-            bool f = false;
+            bool valid = false;
             Logger = new PKILogger(OutputStream);
             if (ProjectVersion.MajorVersion == 0)
             {
                 Logger.WriteLog("Invalid project version!");
-                f = false;
+                valid = false;
             }
             else if ((CNs == null) || (CNs.Count == 0))
             {
                 Logger.WriteLog("No common names provided!");
-                f = false;
+                valid = false;
             }
             else
             {
@@ -171,7 +171,7 @@ namespace ProvWiz
                     DnsIsSecure = false;
                 }
 
-                f = TlsCheckPKIDomain();
+                valid = TlsCheckPKIDomain();
             }
 
             // The chain checks run whatever the domain result was, and they can only turn the
@@ -182,7 +182,7 @@ namespace ProvWiz
                 Logger.inc_ind();
                 if (!VerifyOID())
                 {
-                    f = false;
+                    valid = false;
                 }
                 if (Hashes != null)
                 {
@@ -200,7 +200,7 @@ namespace ProvWiz
                     if (!hash_verified)
                     {
                         Logger.WriteLog("Could not find corresponsing hash");
-                        f = false;
+                        valid = false;
                     }
                     else
                     {
@@ -212,7 +212,7 @@ namespace ProvWiz
 
             // Every path through this method ends here, so the logger is released once per check.
             Logger.EndUse();
-            return f;
+            return valid;
         }
 
         private int GetZtcAttributes(ProjectVersionType pv)
@@ -268,10 +268,10 @@ namespace ProvWiz
             // With the TLD bit set, the full table is used. Otherwise the short table is used only
             // with the Dot_Net bit, and with neither bit the depth is 0, so plain suffix matching
             // applies.
-            if ((ZtcAttributes & 0x20) == 0)
+            if ((ZtcAttributes & (int)ZTC_ATTRIB.TLD) == 0)
             {
                 TLDArray = RumpedTLDList;
-                if ((ZtcAttributes & 0x10) == 0)
+                if ((ZtcAttributes & (int)ZTC_ATTRIB.Dot_Net) == 0)
                 {
                     return 0;
                 }
@@ -291,21 +291,21 @@ namespace ProvWiz
             }
             j++;
             val = 0;
-            string s1=s.Substring(j);
-            string t_s;
+            string lastLabel=s.Substring(j);
+            string entry;
             // The null entry at the end of each table stops the search; an unknown TLD leaves the
             // depth at 0.
             do
             {
-                t_s = TLDArray[val].tld;
-                if (t_s == s1)
+                entry = TLDArray[val].tld;
+                if (entry == lastLabel)
                 {
                     depth = TLDArray[val].depth;
                     break;
                 }
                 val++;
             }
-            while (t_s != null);
+            while (entry != null);
             return depth;
         }
 
@@ -848,7 +848,6 @@ namespace ProvWiz
             {
                 if (ext.Oid.Value == "2.5.29.17")
                 {
-                    ASCIIEncoding covert = new ASCIIEncoding();
                     MatchCollection Matches = SanRegex.Matches(ext.Format(true));
                     foreach (Match m in Matches)
                     {

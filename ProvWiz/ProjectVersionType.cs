@@ -49,7 +49,7 @@ namespace ProvWiz
             return Build + (HotFix * 1000) + (MinorVersion * 100000) + (MajorVersion * 10000000);
         }
 
-        #region EXIT Operation Comparisons
+        #region Operator Comparisons
 
         /// <summary>
         /// Casts to object force reference null checks; comparing to null directly would call this
