@@ -270,9 +270,9 @@ namespace DTool {
                     }
                     // The "//" query makes the count cover every Data element typed Test in the
                     // document, not only those under Summary.
-                    XmlNodeList xNext = xSummary.SelectNodes("//Data[Type='Test']");
+                    XmlNodeList xTestRows = xSummary.SelectNodes("//Data[Type='Test']");
                     int tests = 0, passed = 0, passedWarning = 0, failed = 0, dataMissing = 0, abort = 0;
-                    foreach(XmlNode xTest in xNext) {
+                    foreach(XmlNode xTest in xTestRows) {
                         tests++;
                         // The case labels must match the result enum names and the state name used
                         // in LogTestResult; any other text counts as aborted.

@@ -52,10 +52,10 @@ namespace NetworkInfoNameSpace
                 }
         }
 
-            DHCPAckNode = xmlDoc.SelectSingleNode("//packet/proto[@name='bootp']/field[contains(@show,'DHCP Request')]");
-            if (DHCPAckNode != null)
+            XmlNode DHCPRequestNode = xmlDoc.SelectSingleNode("//packet/proto[@name='bootp']/field[contains(@show,'DHCP Request')]");
+            if (DHCPRequestNode != null)
             {
-                List<DhcpOption> requestOptions = GetOptions(DHCPAckNode.ParentNode);
+                List<DhcpOption> requestOptions = GetOptions(DHCPRequestNode.ParentNode);
                 if (requestOptions != null)
                 {
                     ret.AddRange(requestOptions);
