@@ -15,7 +15,7 @@ namespace NetworkInfoNameSpace
     public class HostInfo : IDiagToolScanPlugIn
     {
         bool CancelCalled;
-        ScanCompletedDelegate d;
+        ScanCompletedDelegate ScanCompletedHandlers;
         Thread Worker;
 
         #region IDiagToolScanPlugIn Members
@@ -66,12 +66,12 @@ namespace NetworkInfoNameSpace
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.d += value;
+                this.ScanCompletedHandlers += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.d -= value;
+                this.ScanCompletedHandlers -= value;
             }
         }
 
@@ -126,9 +126,9 @@ namespace NetworkInfoNameSpace
             {
                 DiagToolScanResults results = this.RunScan(OutputPath);
                 // Results of a cancelled scan are not delivered to subscribers.
-                if (this.d != null && !CancelCalled)
+                if (this.ScanCompletedHandlers != null && !CancelCalled)
                 {
-                    this.d(results);
+                    this.ScanCompletedHandlers(results);
                 }
             });
             Worker.IsBackground = true;
