@@ -31,7 +31,7 @@ namespace ProvWiz
             Args.AddArg(new DiagToolArg(ArgData));
 
             // ArgData is reused, so this arg and the next two inherit the string type,
-            // UpdatableWithOverride method, AMT scan name and AMT scan parser set for Fqdn above;
+            // UserOverride setting method, AMT scan name and AMT scan parser set for Fqdn above;
             // only name and description change.
             ArgData.Name = Resources.DNSSuffix;
             ArgData.Description = "The provisioning server Dns Suffix";
@@ -66,8 +66,8 @@ namespace ProvWiz
             Arg.Value = new List<string>();
             Args.AddArg(Arg);
 
-            // Reuses the CNs creation data, so SANs gets the same List<string> type,
-            // SettableByUser method and ListStringParse parser.
+            // Reuses the CNs creation data, so SANs gets the same List<string> type, User setting
+            // method and ListStringParse parser.
             ArgData.Name = Resources.SANs;
             ArgData.Description = "List of SANs";
             Arg = new DiagToolArg(ArgData);
@@ -78,7 +78,7 @@ namespace ProvWiz
             ArgData.TryStringParse = CertStringParse;
             Args.AddArg(new DiagToolArg(ArgData));
 
-            // Hashes is NonSettable, so its value can only come from the AMT scan through
+            // Hashes is set by Scan only, so its value can only come from the AMT scan through
             // OptionsFromAmtScanParse.
             ArgData = new DiagToolArgCreationData(Resources.Hashes, "The embedded trusted root certifcate hashes", typeof(List<string>), DiagToolArgSettingMethod.Scan);
             ArgData.TryUpdateFromScans = OptionsFromAmtScanParse;
