@@ -520,7 +520,7 @@ namespace NetworkInfoNameSpace
             List<ManagementObject> adaptersWithoutIp;
             List<ManagementObject> adaptersWithIp;
             Boolean isWired = false;
-            Boolean hasIp = false;
+            Boolean hasIP = false;
             ManagementClass settingClass = new ManagementClass(@"Win32_NetworkAdapterSetting");
             ManagementObjectCollection settings = settingClass.GetInstances();
             adaptersWithoutIp = new List<ManagementObject>();
@@ -541,13 +541,13 @@ namespace NetworkInfoNameSpace
                     !Convert.ToBoolean(adapterConfig["DHCPEnabled"])) continue;
 
                 isWired = false;
-                hasIp = false;
+                hasIP = false;
                 
                 string caption = adapterConfig["Caption"] as string;
                 string[] IPAddresses = adapterConfig["IPAddress"] as string[];
                 if (IPAddresses == null || IPAddresses.Length == 0)
                 {
-                    hasIp = false;
+                    hasIP = false;
                 }
                 else
                 {
@@ -555,7 +555,7 @@ namespace NetworkInfoNameSpace
                     {
                         if (IpAddr != @"0.0.0.0")
                         {
-                            hasIp = true;
+                            hasIP = true;
                         }
                     }
                 }
@@ -577,10 +577,10 @@ namespace NetworkInfoNameSpace
                 catch
                 {
                     isWired = false;
-                    hasIp = false;
+                    hasIP = false;
                 }
                 List<ManagementObject> chosenList;
-                if (hasIp)
+                if (hasIP)
                 {
                     chosenList = adaptersWithIp;
                 }
